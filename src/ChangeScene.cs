@@ -1,0 +1,56 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class ChangeScene : MonoBehaviour {
+    private float finishTime;
+
+    [SerializeField]
+	public GameObject who;
+
+	[SerializeField]
+	public int state;
+
+	[SerializeField]
+	public int seconds;
+
+	[SerializeField]
+	public string nameofscene;
+
+	[SerializeField]
+	public AudioClip audioClip;
+
+	private bool changed;
+
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+
+		if (Input.GetKeyUp(KeyCode.Escape))
+		{
+			Application.LoadLevel(nameofscene);
+		}
+
+		if (!changed && who != null) {
+			DalsadexState dalsadexState = (DalsadexState)who.GetComponent ("DalsadexState");
+			if (dalsadexState != null && dalsadexState.state == state) {
+			    changed = true;
+				finishTime = Time.time + 5;
+
+                if (audioClip != null)
+                {
+                    Camera.main.GetComponent<AudioSource>().PlayOneShot(audioClip);
+                }
+			}
+		}
+
+        if (finishTime != 0 && finishTime < Time.time)
+        {
+            Application.LoadLevel(nameofscene);
+        }
+	}
+}
