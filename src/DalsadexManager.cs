@@ -120,7 +120,7 @@ public class DalsadexManager : MonoBehaviour {
 
             foreach (Token token in Token.tokenList)
             {
-                if (token.tokenState == Token.TokenState.ACTIVE)
+                if (token.tokenState == TokenState.ACTIVE)
                 {
                     EventNode eventNode = token.CurrentNode as EventNode;
                     if (eventNode != null)

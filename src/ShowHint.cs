@@ -68,7 +68,7 @@ public class ShowHint : MonoBehaviour
 
 	/// <summary>
 	/// Candidates come from two places. The first is active registered behaviours whose source
-	/// state is not listed in notHintStates. The second is tokens in INITIAL state, whose current
+	/// state is not listed in notHintStates. The second is tokens in ACTIVE state, whose current
 	/// node objects are present in the scene and are not fake objects.
 	/// </summary>
 	void FindHintObjects ()
@@ -105,7 +105,7 @@ public class ShowHint : MonoBehaviour
 			List<GameObject> tos = new List<GameObject>();
 			EventNode mainNode = token.CurrentNode as EventNode;
 			List<GameObject> fakeObjects = DalsadexUtils.getFakeObjects(mainNode, token);
-			if (token.tokenState == TokenState.INITIAL) {
+			if (token.tokenState == TokenState.ACTIVE) {
 				// Matching against the objects found in the scene means only existing objects can
 				// become hints. Each break adds a scene object at most once per node list.
 				foreach (GameObject go1 in allObjects) {

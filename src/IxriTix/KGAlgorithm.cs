@@ -342,7 +342,7 @@ namespace IxriTix
                         else
                         {
                             hiddenObjects.Add(go);
-                            if (startNode.type == StartNodeType.INACTIVE)
+                            if (startNode.type == ActionOnGOType.SHOW)
                             {
                                 inactiveObjects.Add(go);
                                 if (startNode.withChildObjects)
