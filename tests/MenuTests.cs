@@ -421,6 +421,7 @@ public class MenuTests : IDisposable
 	public void InfoPanelShowsSpeaksHidesOnTapAndShowsAgain()
 	{
 		GameScene scene = InfoScene("en", Clip("about_en", 1));
+		// GameScene's Player.Reset dropped the handler the constructor added.
 		Speaker.OnSpeakComplete += e => spoken.Add(e.Wrapper.Text);
 		GameObject panel = GameObject.Find("InfoAboutScene(Clone)");
 		string text = TextUtils.Instance.getText("scene_game");
