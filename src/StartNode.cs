@@ -45,7 +45,7 @@ public class StartNode : DalsadexNode
         node.withChildObjects = withChildObjects;
         node.type = type;
         node.objects = DalsadexUtils.listDuplicate(objects);
-        return null;
+        return node;
     }
 
     public override void NodeGUI()

@@ -28,7 +28,7 @@ public class ActionOnGO
 	/// </summary>
 	[AdvancedInspector.Inspect("IsShowOrHide")] public bool withAllChildObjects;
 
-	[AdvancedInspector.Inspect("IsCopyIntParameter")] public String srcParamName;
+	[AdvancedInspector.Inspect("IsCopyIntParameterOperation")] public String srcParamName;
 
 	[AdvancedInspector.Inspect("IsIntParameterOperationOrAnimationIntParameter")] public IntParameterOperationType paramType;
 
