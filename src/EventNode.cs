@@ -178,6 +178,8 @@ public class EventNode : DalsadexNode
         node.activeTexture = activeTexture;
         node.deactiveTexture = deactiveTexture;
         node.durationTime = durationTime;
+        node.patterGameObject = patterGameObject;
+        node.compareGameObjects = DalsadexUtils.listDuplicate(compareGameObjects);
         node.isCircle = isCircle;
         node.untouchObjAfterFinished = untouchObjAfterFinished;
         CalculateRepatedIndex(node);

@@ -85,7 +85,7 @@ public class NodeEditorTests
 	// E2
 	[Theory]
 	[InlineData(typeof(StartNode), "withChildObjects", "type", "objects")]
-	[InlineData(typeof(EventNode), "actionType", "repeated", "inversion", "lineWidth", "srcGameObject", "dstGameObject", "textures", "endActionOnGO")]
+	[InlineData(typeof(EventNode), "actionType", "repeated", "inversion", "lineWidth", "srcGameObject", "dstGameObject", "compareGameObjects", "textures", "endActionOnGO")]
 	[InlineData(typeof(WaitNode), "repeated", "stepTime", "showHideWithSubobjects", "endActionOnGO", "conditionObjects", "conditionTextures")]
 	[InlineData(typeof(RandomNode), "oneTexturePerGO", "deactiviteHidden", "randomObjects", "randomPositions", "randomTextures")]
 	[InlineData(typeof(MultiPathNode), "multitasking", "numberOfPaths", "doNotShuffle", "parameters")]
