@@ -581,6 +581,7 @@ namespace IxriTix
                     changeSceneName = endNode.changeSceneTo;
                     changeSceneTime = Time.time + clipLength + 0.1f;
                 }
+                endNode.endTime = 0;
                 return true;
             }
             return false;
