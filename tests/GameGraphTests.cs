@@ -384,4 +384,427 @@ public class GameGraphTests
 		Assert.Equal(1, GameScene.State(star));
 		Assert.All(dots, d => Assert.Null(GameScene.Shown(d)));
 	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ReleasingTheDotsEarlyStartsOverOnlyWithResetSteps(bool resetSteps)
+	{
+		GameObject pen = null, line = null;
+		GameObject[] dots = null;
+		scene.Load("scene_game_1", () =>
+		{
+			pen = GameScene.Sprite("pen", 0, 0);
+			line = new GameObject("line");
+			line.AddComponent<DigitalRuby.FastLineRenderer.FastLineRenderer>();
+			dots = new[] { GameScene.Sprite("dot1", 2, 2), GameScene.Sprite("dot2", 4, 2) };
+		});
+		EventNode round = Dots(pen, line, dots, false);
+		round.resetSteps = resetSteps;
+		Start(round);
+		Player.Frame();
+		Player.Frame(At(pen, TouchPhase.Began));
+		Player.Frame(At(dots[0], TouchPhase.Moved));
+		Player.Frame(At(dots[0], TouchPhase.Ended));
+		Player.Frame();
+		Assert.Equal(resetSteps ? 0 : 1, Token.tokenList[0].repeatIndex);
+		Assert.Equal(resetSteps ? 0 : 1, line.GetComponent<DigitalRuby.FastLineRenderer.FastLineRenderer>().Points.Count);
+		Assert.Equal(resetSteps ? "dot_on" : "dot_off", GameScene.Shown(dots[0]).texture.name);
+		Assert.Equal(new Vector3(0, 0, 0), pen.transform.position);
+	}
+
+	// G7
+	GameObject Option(string name, float x)
+	{
+		GameObject option = GameScene.Sprite(name, x, 0);
+		GameScene.Sprite("checkbox", x, 0).transform.SetParent(option.transform);
+		return option;
+	}
+
+	static int Checked(GameObject option)
+	{
+		return GameScene.State(option.transform.Find("checkbox").gameObject);
+	}
+
+	EventNode Checkbox(GameObject star, params GameObject[] options)
+	{
+		EventNode check = Event(DalsadexDragType.CHECKBOX, null, null, Show(star));
+		check.srcGameObject.AddRange(options);
+		check.textures.Add(GameScene.Texture("apple"));
+		check.stepActionOnGO.Add(GameScene.Act(ActionOnGOType.CHECKBOX, new GameObject("src")));
+		return check;
+	}
+
+	[Fact]
+	public void CheckboxSucceedsWhenTheRightOptionsAreChecked()
+	{
+		GameObject apple = null, stone = null, star = null;
+		scene.Load("scene_game_1", () =>
+		{
+			apple = Option("apple", -2);
+			stone = Option("stone", 2);
+			star = GameScene.Sprite("star", 0, 3);
+		});
+		Start(Checkbox(star, apple, stone), star);
+		Player.Frame();
+		Assert.Equal(0, Checked(apple));
+		Player.Tap(apple);
+		Assert.Equal(1, Checked(apple));
+		Assert.Equal(1, GameScene.State(star));
+	}
+
+	[Fact]
+	public void CheckboxFailsWhileAWrongOptionIsChecked()
+	{
+		GameObject apple = null, stone = null, star = null;
+		scene.Load("scene_game_1", () =>
+		{
+			apple = Option("apple", -2);
+			stone = Option("stone", 2);
+			star = GameScene.Sprite("star", 0, 3);
+		});
+		Start(Checkbox(star, apple, stone), star);
+		Player.Frame();
+		Player.Tap(stone);
+		Player.Tap(apple);
+		Assert.Equal(1, Checked(stone));
+		Assert.Equal(0, GameScene.State(star));
+		Player.Tap(stone);
+		Assert.Equal(0, Checked(stone));
+		Assert.Equal(1, GameScene.State(star));
+	}
+
+	// G8
+	[Fact]
+	public void WaitMovesOnAfterItsStepTimeAndKeepsItsCollidersTouchable()
+	{
+		GameObject star = null, handle = null, box = null;
+		scene.Load("scene_game_1", () =>
+		{
+			star = GameScene.Sprite("star", 0, 3);
+			handle = GameScene.Sprite("handle", 2, 0);
+			handle.AddComponent<BoxCollider2D>();
+			box = GameScene.Sprite("box", -2, 0);
+		});
+		WaitNode wait = scene.Add<WaitNode>(n => { n.stepTime = 1; n.endActionOnGO.Add(Show(star)); n.activeCollidersInGO.Add(handle); });
+		EventNode next = Event(DalsadexDragType.CLICK, box, null);
+		GameScene.Join(wait, next);
+		Start(wait, star);
+		Player.Wait(0.8f);
+		Assert.Equal(0, GameScene.State(star));
+		Assert.True(Touchable(handle));
+		Player.Wait(0.4f);
+		Assert.Equal(1, GameScene.State(star));
+		Assert.Same(next, Token.tokenList[0].CurrentNode);
+		Assert.False(Touchable(handle));
+	}
+
+	[Theory]
+	[InlineData(0)]
+	[InlineData(1)]
+	[InlineData(2)]
+	public void WaitHoldsUntilTexturesSpritesAndParametersMatch(int last)
+	{
+		GameObject star = null, lamp = null, bulb = null, pattern = null, counter = null;
+		scene.Load("scene_game_1", () =>
+		{
+			star = GameScene.Sprite("star", 0, 3);
+			lamp = GameScene.Sprite("lamp", -2, 0);
+			bulb = GameScene.Sprite("bulb", 2, 0);
+			pattern = GameScene.Sprite("bulb_on", 4, 0);
+			counter = new GameObject("counter");
+			counter.AddComponent<DalsadexParameter>().ints.Add(new IntParameter { name = "score", value = 0 });
+		});
+		WaitNode wait = scene.Add<WaitNode>(n =>
+		{
+			n.stepTime = 0.2f;
+			n.endActionOnGO.Add(Show(star));
+			n.conditionObjects.AddRange(new[] { lamp, bulb });
+			n.conditionTextures.Add(GameScene.Texture("lamp_on"));
+			n.conditionObjectComparsion.AddRange(new[] { lamp, pattern });
+			n.intParameterConditions.Add(new IntParameterCondition { conditionObject = counter, name = "score", conditionType = IntParameterConditionType.GREATER_OR_EQUAL, value = 2 });
+		});
+		Start(wait, star);
+		System.Action[] fulfil =
+		{
+			() => lamp.GetComponent<SpriteRenderer>().sprite = GameScene.Shown(GameScene.Sprite("lamp_on", 0, -3)),
+			() => bulb.GetComponent<SpriteRenderer>().sprite = GameScene.Shown(pattern),
+			() => counter.GetComponent<DalsadexParameter>().ints[0].value = 2,
+		};
+		for (int i = 0; i < 3; i++)
+			if (i != last) fulfil[i]();
+		Player.Wait(0.5f);
+		Assert.Equal(0, GameScene.State(star));
+		fulfil[last]();
+		Player.Wait(0.3f);
+		Assert.Equal(1, GameScene.State(star));
+	}
+
+	[Fact]
+	public void RepeatedWaitRunsStepActionsEachStepTime()
+	{
+		GameObject star = null, counter = null;
+		scene.Load("scene_game_1", () =>
+		{
+			star = GameScene.Sprite("star", 0, 3);
+			counter = GameScene.Sprite("counter", 0, -3);
+		});
+		WaitNode wait = scene.Add<WaitNode>(n =>
+		{
+			n.stepTime = 0.5f;
+			n.repeated = 3;
+			n.endActionOnGO.Add(Show(star));
+			n.stepActionOnGO.Add(GameScene.Act(ActionOnGOType.NEXT_STATE, counter));
+		});
+		Start(wait, star, counter);
+		Player.Wait(1.2f);
+		Assert.Equal(2, GameScene.State(counter));
+		Assert.Equal(0, GameScene.State(star));
+		Player.Wait(0.5f);
+		Assert.Equal(1, GameScene.State(star));
+	}
+
+	// G9
+	[Fact]
+	public void RandomGivesEachObjectAnotherTextureAndSwapsPlaces()
+	{
+		GameObject a = null, b = null, p1 = null, p2 = null, box = null;
+		scene.Load("scene_game_1", () =>
+		{
+			a = GameScene.Sprite("a", -2, 0);
+			b = GameScene.Sprite("b", 2, 0);
+			p1 = new GameObject("p1");
+			p1.transform.position = new Vector3(-4, 3, 0);
+			p2 = new GameObject("p2");
+			p2.transform.position = new Vector3(4, 3, 0);
+			box = GameScene.Sprite("box", 0, -3);
+		});
+		RandomNode random = scene.Add<RandomNode>(n =>
+		{
+			n.randomObjects.AddRange(new[] { a, b });
+			n.randomTextures.AddRange(new[] { GameScene.Texture("red"), GameScene.Texture("blue") });
+			n.oneTexturePerGO = true;
+			n.randomPositions.AddRange(new[] { p1, p2 });
+		});
+		EventNode next = Event(DalsadexDragType.CLICK, box, null);
+		GameScene.Join(random, next);
+		Start(random);
+		Player.Frame();
+		Player.Frame();
+		Assert.Equal(new[] { "blue", "red" }, new[] { a, b }.Select(go => GameScene.Shown(go).texture.name).OrderBy(x => x));
+		Assert.Equal(new[] { -4f, 4f }, new[] { a, b }.Select(go => go.transform.position.x).OrderBy(x => x));
+		Assert.All(new[] { a, b }, go => Assert.Equal(3, go.transform.position.y));
+		Assert.Same(next, Token.tokenList[0].CurrentNode);
+	}
+
+	[Fact]
+	public void RandomNullTextureDeactivatesWithDeactiviteHidden()
+	{
+		GameObject a = null;
+		scene.Load("scene_game_1", () => a = GameScene.Sprite("a", -2, 0));
+		Start(scene.Add<RandomNode>(n => { n.randomObjects.Add(a); n.randomTextures.Add(null); n.deactiviteHidden = true; }));
+		Player.Frame();
+		Player.Frame();
+		Assert.False(a.activeSelf);
+		Assert.Equal(0, GameScene.State(a));
+	}
+
+	// G10
+	MultiPathNode Paths(JoinPathNode join, params EventNode[] paths)
+	{
+		MultiPathNode multi = scene.Add<MultiPathNode>();
+		for (int i = 0; i < paths.Length; i++)
+		{
+			GameScene.Join(multi, paths[i], i);
+			if (join != null) GameScene.Join(paths[i], join, 0, i);
+		}
+		Start(multi);
+		return multi;
+	}
+
+	[Fact]
+	public void MultitaskingRunsEveryPathAndTheJoinContinuesAfterAll()
+	{
+		GameObject a = null, b = null, starA = null, starB = null, done = null;
+		scene.Load("scene_game_1", () =>
+		{
+			a = GameScene.Sprite("a", -2, 0);
+			b = GameScene.Sprite("b", 2, 0);
+			starA = GameScene.Sprite("starA", -2, 3);
+			starB = GameScene.Sprite("starB", 2, 3);
+			done = GameScene.Sprite("done", 0, -3);
+		});
+		JoinPathNode join = scene.Add<JoinPathNode>(n => n.afterAction.Add(Show(done)));
+		EndNode end = scene.Add<EndNode>(n => n.secondsBeforeExit = 100);
+		GameScene.Join(join, end);
+		Paths(join, Event(DalsadexDragType.CLICK, a, null, Show(starA)), Event(DalsadexDragType.CLICK, b, null, Show(starB))).multitasking = true;
+		Start(null, starA, starB, done);
+		Player.Frame();
+		Player.Frame();
+		Assert.True(Touchable(a) && Touchable(b));
+		Player.Tap(b);
+		Player.Tap(a);
+		Assert.Equal(1, GameScene.State(starA));
+		Assert.Equal(1, GameScene.State(starB));
+		Player.Frame();
+		Assert.Equal(1, GameScene.State(done));
+		Assert.Same(end, Assert.Single(Token.tokenList).CurrentNode);
+	}
+
+	[Fact]
+	public void OnTheTrotRunsThePathsOneAfterAnother()
+	{
+		GameObject a = null, b = null, starA = null, starB = null;
+		scene.Load("scene_game_1", () =>
+		{
+			a = GameScene.Sprite("a", -2, 0);
+			b = GameScene.Sprite("b", 2, 0);
+			starA = GameScene.Sprite("starA", -2, 3);
+			starB = GameScene.Sprite("starB", 2, 3);
+		});
+		JoinPathNode join = scene.Add<JoinPathNode>();
+		MultiPathNode multi = Paths(join, Event(DalsadexDragType.CLICK, a, null, Show(starA)), Event(DalsadexDragType.CLICK, b, null, Show(starB)));
+		multi.onTheTrot = true;
+		multi.doNotShuffle = true;
+		Start(null, starA, starB);
+		Player.Frame();
+		Player.Tap(b);
+		Assert.Equal(0, GameScene.State(starB));
+		Player.Tap(a);
+		Player.Tap(b);
+		Assert.Equal(1, GameScene.State(starA));
+		Assert.Equal(1, GameScene.State(starB));
+	}
+
+	[Fact]
+	public void ASinglePathPutsTheOthersToSleepUntilItJoins()
+	{
+		GameObject a = null, b = null, b2 = null, starA = null;
+		scene.Load("scene_game_1", () =>
+		{
+			a = GameScene.Sprite("a", -2, 0);
+			b = GameScene.Sprite("b", 2, 0);
+			b2 = GameScene.Sprite("b2", 2, 2);
+			starA = GameScene.Sprite("starA", -2, 3);
+		});
+		JoinPathNode join = scene.Add<JoinPathNode>();
+		EventNode pathB = Event(DalsadexDragType.CLICK, b, null);
+		Paths(join, Event(DalsadexDragType.CLICK, a, null, Show(starA)), pathB);
+		EventNode pathB2 = Event(DalsadexDragType.CLICK, b2, null);
+		pathB.Outputs[0].connections.Clear();
+		GameScene.Join(pathB, pathB2);
+		GameScene.Join(pathB2, join, 0, 1);
+		Start(null, starA);
+		Player.Frame();
+		Player.Tap(b);
+		Player.Tap(a);
+		Assert.Equal(0, GameScene.State(starA));
+		Player.Tap(b2);
+		Player.Tap(a);
+		Assert.Equal(1, GameScene.State(starA));
+	}
+
+	[Fact]
+	public void NumberOfPathsLimitsThePathsTaken()
+	{
+		scene.Load("scene_game_1", () => { });
+		EventNode[] paths = Enumerable.Range(0, 3).Select(i => Event(DalsadexDragType.CLICK, GameScene.Sprite("s" + i, i, 0), null)).ToArray();
+		Paths(null, paths).numberOfPaths = 1;
+		Player.Frame();
+		Player.Frame();
+		Assert.Contains(Assert.Single(Token.tokenList).CurrentNode, paths);
+	}
+
+	[Fact]
+	public void PathParametersPutEachPathsObjectsInPlaceOfTheTemplateNames()
+	{
+		GameObject cat = null, dog = null, catStar = null, dogStar = null, animal = null, animalStar = null;
+		scene.Load("scene_game_1", () =>
+		{
+			cat = GameScene.Sprite("cat", -2, 0);
+			dog = GameScene.Sprite("dog", 2, 0);
+			catStar = GameScene.Sprite("cat_star", -2, 3);
+			dogStar = GameScene.Sprite("dog_star", 2, 3);
+			animal = GameScene.Sprite("ANIMAL", 8, 8);
+			animalStar = GameScene.Sprite("ANIMAL_star", 8, 6);
+		});
+		MultiPathNode multi = Paths(null, Event(DalsadexDragType.CLICK, animal, null, Show(animalStar)));
+		multi.multitasking = true;
+		multi.parameters.Add(new TripleGameObject { paramName = animal, objs = new List<GameObject> { cat, dog } });
+		Start(null, catStar, dogStar);
+		Player.Frame();
+		Player.Frame();
+		Assert.Equal(2, Token.tokenList.Count);
+		Player.Tap(dog);
+		Assert.Equal(1, GameScene.State(dogStar));
+		Assert.Equal(0, GameScene.State(catStar));
+		Player.Tap(cat);
+		Assert.Equal(1, GameScene.State(catStar));
+	}
+
+	// G11
+	[Theory]
+	[InlineData(1, false)]
+	[InlineData(1, true)]
+	[InlineData(2, false)]
+	public void ParameterRandomSetsTheParameterAndActsOnRandomObjects(int randCount, bool valueIsCount)
+	{
+		UnityEngine.Random.InitState(7);
+		GameObject[] objects = null;
+		GameObject counter = null, box = null;
+		scene.Load("scene_game_1", () =>
+		{
+			objects = Enumerable.Range(0, 3).Select(i => GameScene.Sprite("o" + i, i, 0)).ToArray();
+			counter = new GameObject("counter");
+			counter.AddComponent<DalsadexParameter>().ints.Add(new IntParameter { name = "n", value = 0 });
+			box = GameScene.Sprite("box", 0, -3);
+		});
+		DalsadexParamRandomNode random = scene.Add<DalsadexParamRandomNode>(n =>
+		{
+			n.randMin = 1;
+			n.randMax = 3;
+			n.randCount = randCount;
+			n.firstRandomValueIsGORandomCount = valueIsCount;
+			n.gameObjects.AddRange(objects);
+			n.actions.Add(Show(new GameObject("randomGO")));
+			n.setDalsadexParamName = "n";
+			n.setDalsadexParameterGO.Add(counter);
+		});
+		EventNode next = Event(DalsadexDragType.CLICK, box, null);
+		GameScene.Join(random, next);
+		Start(random, objects);
+		Player.Frame();
+		Player.Frame();
+		int value = counter.GetComponent<DalsadexParameter>().ints[0].value;
+		Assert.InRange(value, 1, 3);
+		int[] shown = Enumerable.Range(0, 3).Where(i => GameScene.State(objects[i]) == 1).ToArray();
+		if (randCount == 1 && !valueIsCount) Assert.Equal(new[] { value - 1 }, shown);
+		else Assert.Equal(valueIsCount ? value : randCount, shown.Length);
+		Assert.Same(next, Token.tokenList[0].CurrentNode);
+	}
+
+	// G12
+	[Theory]
+	[InlineData("", "scene_menu")]
+	[InlineData("scene_game_1", "scene_game_1")]
+	public void EndPlaysItsClipThenGoesBackOrReloads(string changeSceneTo, string expected)
+	{
+		Player.AddScene("scene_menu", () => new GameObject("menu"));
+		scene.Load("scene_game_1", () => GameScene.Sprite("star", 0, 0));
+		Player.LoadScene("scene_menu");
+		DalsadexUtils.changeScene("scene_game_1");
+		Player.Frame();
+		GameObject camera = scene.camera;
+		Start(scene.Add<EndNode>(n => { n.secondsBeforeExit = 1; n.audioClip = Clip("bye"); n.changeSceneTo = changeSceneTo; }));
+		Player.Wait(0.9f);
+		Assert.False(Played("bye"));
+		Player.Wait(0.2f);
+		Assert.True(Played("bye"));
+		Assert.NotNull(camera);
+		Player.Wait(0.3f);
+		Assert.Null(camera ? camera : null);
+		Assert.Equal(expected, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Player.Wait(0.5f);
+		Assert.Single(scene.log, line => line.EndsWith("plays bye"));
+	}
 }
