@@ -887,6 +887,7 @@ namespace IxriTix
                     foreach (Token secondToken in tokens)
                     {
                         secondToken.CurrentNode = joinNode;
+                        secondToken.tokenState = TokenState.ACTIVE;
                     }
                     ChangeOccured();
                 }
