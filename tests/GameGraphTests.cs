@@ -652,21 +652,23 @@ public class GameGraphTests
 	}
 
 	[Fact]
-	public void OnTheTrotRunsThePathsOneAfterAnother()
+	public void OnTheTrotRunsThePathsOneAfterAnotherUntilActivePathsOnFinishAreLeft()
 	{
-		GameObject a = null, b = null, starA = null, starB = null;
+		GameObject a = null, b = null, c = null, starA = null, starB = null, done = null;
 		scene.Load("scene_game_1", () =>
 		{
 			a = GameScene.Sprite("a", -2, 0);
 			b = GameScene.Sprite("b", 2, 0);
+			c = GameScene.Sprite("c", 0, 0);
 			starA = GameScene.Sprite("starA", -2, 3);
 			starB = GameScene.Sprite("starB", 2, 3);
+			done = GameScene.Sprite("done", 0, -3);
 		});
-		JoinPathNode join = scene.Add<JoinPathNode>();
-		MultiPathNode multi = Paths(join, Event(DalsadexDragType.CLICK, a, null, Show(starA)), Event(DalsadexDragType.CLICK, b, null, Show(starB)));
+		JoinPathNode join = scene.Add<JoinPathNode>(n => { n.activePathsOnFinish = 1; n.afterAction.Add(Show(done)); });
+		MultiPathNode multi = Paths(join, Event(DalsadexDragType.CLICK, a, null, Show(starA)), Event(DalsadexDragType.CLICK, b, null, Show(starB)), Event(DalsadexDragType.CLICK, c, null));
 		multi.onTheTrot = true;
 		multi.doNotShuffle = true;
-		Start(null, starA, starB);
+		Start(null, starA, starB, done);
 		Player.Frame();
 		Player.Tap(b);
 		Assert.Equal(0, GameScene.State(starB));
@@ -674,6 +676,8 @@ public class GameGraphTests
 		Player.Tap(b);
 		Assert.Equal(1, GameScene.State(starA));
 		Assert.Equal(1, GameScene.State(starB));
+		Player.Wait(0.2f);
+		Assert.Equal(1, GameScene.State(done));
 	}
 
 	[Fact]
