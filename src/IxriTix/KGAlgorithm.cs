@@ -170,7 +170,10 @@ namespace IxriTix
                     }
                     if (dalsadexParamRandomNode != null)
                     {
-                        StepUpdateForDalsadexParamRandomNode(token);
+                        if (StepUpdateForDalsadexParamRandomNode(token))
+                        {
+                            tokenListToRemove.Add(token);
+                        }
                     }
 
                 }
