@@ -755,13 +755,12 @@ public class GameGraphTests
 	{
 		UnityEngine.Random.InitState(7);
 		GameObject[] objects = null;
-		GameObject counter = null, box = null;
+		GameObject counter = null;
 		scene.Load("scene_game_1", () =>
 		{
 			objects = Enumerable.Range(0, 3).Select(i => GameScene.Sprite("o" + i, i, 0)).ToArray();
 			counter = new GameObject("counter");
 			counter.AddComponent<DalsadexParameter>().ints.Add(new IntParameter { name = "n", value = 0 });
-			box = GameScene.Sprite("box", 0, -3);
 		});
 		DalsadexParamRandomNode random = scene.Add<DalsadexParamRandomNode>(n =>
 		{
@@ -774,17 +773,14 @@ public class GameGraphTests
 			n.setDalsadexParamName = "n";
 			n.setDalsadexParameterGO.Add(counter);
 		});
-		EventNode next = Event(DalsadexDragType.CLICK, box, null);
-		GameScene.Join(random, next);
 		Start(random, objects);
-		Player.Frame();
-		Player.Frame();
+		Player.Wait(0.5f);
 		int value = counter.GetComponent<DalsadexParameter>().ints[0].value;
 		Assert.InRange(value, 1, 3);
 		int[] shown = Enumerable.Range(0, 3).Where(i => GameScene.State(objects[i]) == 1).ToArray();
 		if (randCount == 1 && !valueIsCount) Assert.Equal(new[] { value - 1 }, shown);
 		else Assert.Equal(valueIsCount ? value : randCount, shown.Length);
-		Assert.Same(next, Token.tokenList[0].CurrentNode);
+		Assert.Empty(Token.tokenList);
 	}
 
 	// G12
