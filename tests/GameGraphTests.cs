@@ -63,20 +63,21 @@ public class GameGraphTests
 	[Fact]
 	public void SceneStartSetsUpObjectsStatesTokensAndColliders()
 	{
-		GameObject shown = null, hidden = null, box = null, idle = null, view = null, option = null, check = null;
+		GameObject shown = null, hidden = null, box = null, idle = null, dot = null, view = null, option = null, check = null;
 		scene.Load("scene_game_1", () =>
 		{
 			shown = GameScene.Sprite("shown", 0, 0);
 			hidden = GameScene.Sprite("hidden", 2, 0);
 			box = GameScene.Sprite("box", -2, 0);
 			idle = GameScene.Sprite("idle", -4, 0);
+			dot = GameScene.Sprite("dot", -4, 2);
 			view = GameScene.Sprite("view", 4, 2);
 			option = GameScene.Sprite("option", 4, -2);
 			check = GameScene.Sprite("checkbox", 4, -2);
 			check.transform.SetParent(option.transform);
 		});
 		EventNode click = Event(DalsadexDragType.CLICK, box, null, Show(hidden));
-		EventNode later = Event(DalsadexDragType.CLICK, idle, null);
+		EventNode later = Event(DalsadexDragType.ROUND, idle, dot);
 		GameScene.Join(click, later);
 		StartNode show = scene.Add<StartNode>(n => { n.type = ActionOnGOType.SHOW; n.objects.Add(shown); });
 		GameScene.Join(show, click);
@@ -91,7 +92,8 @@ public class GameGraphTests
 		Assert.Equal(0, GameScene.State(hidden));
 		Assert.Null(GameScene.Shown(hidden));
 		Assert.Equal(0, GameScene.State(check));
-		foreach (GameObject go in new[] { shown, hidden, box, idle, view, check })
+		Assert.Equal(0, GameScene.State(dot));
+		foreach (GameObject go in new[] { shown, hidden, box, idle, dot, view, check })
 		{
 			Assert.NotNull(go.GetComponent<DalsadexState>());
 			Assert.NotNull(go.GetComponent<DalsadexAnimationState>());
@@ -331,6 +333,28 @@ public class GameGraphTests
 		Assert.Equal(1, GameScene.State(ok));
 		Assert.True(Played("ok"));
 		Assert.Same(next, Token.tokenList[0].CurrentNode);
+	}
+
+	[Fact]
+	public void MatchComparesTheSourcesCompareObjectWhereGiven()
+	{
+		GameObject card = null, picture = null, pattern = null, box = null, ok = null;
+		scene.Load("scene_game_1", () =>
+		{
+			card = GameScene.Sprite("card", -3, 0);
+			picture = GameScene.Sprite("cat", -3, 3);
+			pattern = GameScene.Sprite("pattern", 0, -3);
+			box = GameScene.Sprite("box", 3, 0);
+			ok = GameScene.Sprite("ok", 0, 3);
+		});
+		pattern.GetComponent<SpriteRenderer>().sprite = GameScene.Shown(picture);
+		EventNode match = Event(DalsadexDragType.MATCH_DRAGGED, card, box, Show(ok));
+		match.patterGameObject = pattern;
+		match.compareGameObjects.Add(picture);
+		Start(match, ok);
+		Player.Frame();
+		Player.Drag(card, box);
+		Assert.Equal(1, GameScene.State(ok));
 	}
 
 	// G6
