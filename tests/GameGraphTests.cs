@@ -188,7 +188,8 @@ public class GameGraphTests
 		});
 		EventNode click = Event(DalsadexDragType.CLICK, box, null, Show(star));
 		click.srcGameObject.Add(fake);
-		click.fakeObjects.Add(fake);
+		click.fakeObjects.AddRange(new[] { fake, box });
+		click.notfakeObjects.Add(box);
 		click.repeated = 3;
 		click.stepActionOnGO.Add(GameScene.Act(ActionOnGOType.NEXT_STATE, counter));
 		click.stepSound.audioClip = Clip("step");
@@ -212,48 +213,9 @@ public class GameGraphTests
 		Assert.True(Played("ding"));
 	}
 
-	[Fact]
-	public void NotFakeObjectsActAsSources()
-	{
-		GameObject fake = null, star = null;
-		scene.Load("scene_game_1", () =>
-		{
-			fake = GameScene.Sprite("fake", 0, 2);
-			star = GameScene.Sprite("star", 2, 0);
-		});
-		EventNode click = Event(DalsadexDragType.CLICK, fake, null, Show(star));
-		click.fakeObjects.Add(fake);
-		click.notfakeObjects.Add(fake);
-		Start(click, star);
-		Player.Frame();
-		Player.Tap(fake);
-		Assert.Equal(1, GameScene.State(star));
-	}
-
 	// G3
 	[Fact]
-	public void DragAndDropOnADestinationRunsTheEndActions()
-	{
-		GameObject apple = null, basket = null, star = null;
-		scene.Load("scene_game_1", () =>
-		{
-			apple = GameScene.Sprite("apple", -3, 0);
-			basket = GameScene.Sprite("basket", 3, 0);
-			star = GameScene.Sprite("star", 0, 3);
-		});
-		Start(Event(DalsadexDragType.DRAG, apple, basket, Show(star)), star);
-		Player.Frame();
-		Player.Frame(At(apple, TouchPhase.Began));
-		Player.Frame(At(basket, TouchPhase.Moved));
-		Assert.Equal(basket.transform.position, apple.transform.position);
-		Assert.Equal(0, GameScene.State(star));
-		Player.Frame(At(basket, TouchPhase.Ended));
-		Assert.Equal(1, GameScene.State(star));
-		Assert.Equal(new Vector3(-3, 0, 0), apple.transform.position);
-	}
-
-	[Fact]
-	public void DroppedElsewhereNothingHappens()
+	public void DragAndDropOnADestinationRunsTheEndActionsAndElsewhereNothing()
 	{
 		GameObject apple = null, basket = null, star = null, floor = null;
 		scene.Load("scene_game_1", () =>
@@ -268,6 +230,13 @@ public class GameGraphTests
 		Player.Frame();
 		Player.Drag(apple, floor);
 		Assert.Equal(0, GameScene.State(star));
+		Assert.Equal(new Vector3(-3, 0, 0), apple.transform.position);
+		Player.Frame(At(apple, TouchPhase.Began));
+		Player.Frame(At(basket, TouchPhase.Moved));
+		Assert.Equal(basket.transform.position, apple.transform.position);
+		Assert.Equal(0, GameScene.State(star));
+		Player.Frame(At(basket, TouchPhase.Ended));
+		Assert.Equal(1, GameScene.State(star));
 		Assert.Equal(new Vector3(-3, 0, 0), apple.transform.position);
 	}
 
@@ -460,7 +429,7 @@ public class GameGraphTests
 	}
 
 	[Fact]
-	public void CheckboxSucceedsWhenTheRightOptionsAreChecked()
+	public void CheckboxSucceedsOnlyWhenExactlyTheRightOptionsAreChecked()
 	{
 		GameObject apple = null, stone = null, star = null;
 		scene.Load("scene_game_1", () =>
@@ -472,26 +441,10 @@ public class GameGraphTests
 		Start(Checkbox(star, apple, stone), star);
 		Player.Frame();
 		Assert.Equal(0, Checked(apple));
-		Player.Tap(apple);
-		Assert.Equal(1, Checked(apple));
-		Assert.Equal(1, GameScene.State(star));
-	}
-
-	[Fact]
-	public void CheckboxFailsWhileAWrongOptionIsChecked()
-	{
-		GameObject apple = null, stone = null, star = null;
-		scene.Load("scene_game_1", () =>
-		{
-			apple = Option("apple", -2);
-			stone = Option("stone", 2);
-			star = GameScene.Sprite("star", 0, 3);
-		});
-		Start(Checkbox(star, apple, stone), star);
-		Player.Frame();
 		Player.Tap(stone);
 		Player.Tap(apple);
 		Assert.Equal(1, Checked(stone));
+		Assert.Equal(1, Checked(apple));
 		Assert.Equal(0, GameScene.State(star));
 		Player.Tap(stone);
 		Assert.Equal(0, Checked(stone));
