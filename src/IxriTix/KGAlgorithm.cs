@@ -170,7 +170,10 @@ namespace IxriTix
                     }
                     if (dalsadexParamRandomNode != null)
                     {
-                        StepUpdateForDalsadexParamRandomNode(token);
+                        if (StepUpdateForDalsadexParamRandomNode(token))
+                        {
+                            tokenListToRemove.Add(token);
+                        }
                     }
 
                 }
@@ -581,6 +584,7 @@ namespace IxriTix
                     changeSceneName = endNode.changeSceneTo;
                     changeSceneTime = Time.time + clipLength + 0.1f;
                 }
+                endNode.endTime = 0;
                 return true;
             }
             return false;
@@ -886,6 +890,7 @@ namespace IxriTix
                     foreach (Token secondToken in tokens)
                     {
                         secondToken.CurrentNode = joinNode;
+                        secondToken.tokenState = TokenState.ACTIVE;
                     }
                     ChangeOccured();
                 }
