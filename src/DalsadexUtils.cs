@@ -305,7 +305,7 @@ public abstract class DalsadexUtils
 		{
 			FollowPath fp = go.GetComponent<FollowPath>();
 			if (fp != null)
-				fp.stop = false;
+				fp.stop = !state;
 			return;
 		}
 		else
@@ -763,13 +763,15 @@ public abstract class DalsadexUtils
 		
 		List<GameObject> newList = new List<GameObject>();
 		HashSet<GameObject> notFakeSet = new HashSet<GameObject>();
+		if (eventNode == null)
+			return newList;
 		foreach (GameObject go in eventNode.notfakeObjects)
 		{
 			GameObject notcouldbeFake = findGameObjectForToken(go, token);
 			if (notcouldbeFake != null)
 				notFakeSet.Add(notcouldbeFake);
 		}
-		if (eventNode != null && eventNode.fakeObjects != null)
+		if (eventNode.fakeObjects != null)
 			foreach (GameObject go in eventNode.fakeObjects)
 			{
 				GameObject couldbeFake = findGameObjectForToken(go, token);

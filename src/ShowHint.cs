@@ -128,15 +128,12 @@ public class ShowHint : MonoBehaviour
 						} else if (mainNode.actionType == DalsadexDragType.ROUND) {
 							GameObject destinationObject = null;
 							// For ROUND, repeatIndex selects the destination. On a circle,
-							// repeatIndex equal to Count clamps to the last entry: with 3
-							// destinations, index 3 uses index 2. A larger index gives no
-							// destination.
+							// repeatIndex equal to Count closes the circle at the first entry,
+							// as KGAlgorithm does. A larger index gives no destination.
 							if (token.repeatIndex < mainNode.dstGameObject.Count) {
 								destinationObject = mainNode.dstGameObject[token.repeatIndex];
 							} else if (token.repeatIndex == mainNode.dstGameObject.Count && mainNode.isCircle) {
-								int usedIndex = token.repeatIndex;
-								usedIndex = Mathf.Min(usedIndex, mainNode.dstGameObject.Count - 1);
-								destinationObject = mainNode.dstGameObject[usedIndex];
+								destinationObject = mainNode.dstGameObject[0];
 							}
 							
 							GameObject handledOtherObject = null;

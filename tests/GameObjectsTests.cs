@@ -1,0 +1,312 @@
+using System.Collections.Generic;
+using IxriTix;
+using UnityEngine;
+using Xunit;
+using static ActionOnGOType;
+
+/// <summary>
+/// JOBS.md G13-G23: actions on objects, state sprites, int parameters, the hint finger, the old
+/// manager, the sequence, scene changes, paths, polygons, decals and object sounds.
+/// </summary>
+public class GameObjectsTests
+{
+	/// <summary>Sprite objects of those names, 1.5 units apart in rows, none overlapping.</summary>
+	static Dictionary<string, GameObject> Grid(params string[] names)
+	{
+		var objects = new Dictionary<string, GameObject>();
+		for (int i = 0; i < names.Length; i++)
+			objects[names[i]] = GameScene.Sprite(names[i], -7.5f + 1.5f * (i % 11), 3.5f - 1.5f * (i / 11));
+		return objects;
+	}
+
+	static AudioClip Clip(string name)
+	{
+		return AudioClip.Create(name, 4410, 1, 44100, false);
+	}
+
+	static DalsadexParameter Ints(GameObject go, string name, int value)
+	{
+		DalsadexParameter parameter = go.AddComponent<DalsadexParameter>();
+		parameter.ints.Add(new IntParameter { name = name, value = value });
+		return parameter;
+	}
+
+	static int Int(GameObject go, string name)
+	{
+		return IntParameterCondition.GetIntParameter(go, name).value;
+	}
+
+	static EventNode Click(GameScene scene, GameObject source, params ActionOnGO[] actions)
+	{
+		return scene.Add<EventNode>(n =>
+		{
+			n.SetActionType(DalsadexDragType.CLICK);
+			n.srcGameObject.Add(source);
+			n.endActionOnGO.AddRange(actions);
+		});
+	}
+
+	[Fact]
+	public void G13_TapRunsEveryKindOfAction()
+	{
+		GameScene scene = new GameScene();
+		Dictionary<string, GameObject> o = null;
+		scene.Load("scene_game_1", () =>
+		{
+			o = Grid("box", "hidden", "a", "b", "c", "d", "e", "f", "g", "h", "p", "s", "k", "opt", "o", "pp", "pq", "m", "target");
+			o["e"].AddComponent<Animator>();
+			o["f"].AddComponent<Animator>().SetBool("jump", true);
+			o["s"].AddComponent<DalsadexObjectSound>().sounds.Add(Clip("moo"));
+			GameScene.Sprite("checkbox", 0, -4).transform.SetParent(o["opt"].transform);
+			Ints(o["pp"], "score", 1);
+			Ints(o["pq"], "score", 1);
+			Ints(o["box"], "points", 9);
+		});
+		StartNode start = scene.Add<StartNode>(n => { n.type = HIDE; n.objects.Add(o["hidden"]); });
+		GameScene.Join(start, Click(scene, o["box"],
+			GameScene.Act(SHOW, o["hidden"]),
+			GameScene.Act(HIDE, o["a"]),
+			new ActionOnGO { type = CHANGE_TEXTURE, obj = o["b"], texture = GameScene.Texture("leaf") },
+			GameScene.Act(NEXT_STATE, o["c"]),
+			GameScene.Act(PREV_STATE, o["d"]),
+			new ActionOnGO { type = ANIMATION_START, obj = o["e"], animationState = "jump" },
+			new ActionOnGO { type = ANIMATION_STOP, obj = o["f"], animationState = "jump" },
+			GameScene.Act(COPY_SRC, o["g"]),
+			new ActionOnGO { type = COPY, obj = o["h"], copyTextureSource = o["p"] },
+			GameScene.Act(PLAY_SOUND, o["s"]),
+			GameScene.Act(DEACTIVATE, o["k"]),
+			GameScene.Act(CHECKBOX, o["opt"]),
+			new ActionOnGO { type = ORDER_ON_SCREEN, obj = o["o"], animationState = "7" },
+			new ActionOnGO { type = PARAMETER_ACTION, obj = o["pp"], paramName = "score", paramType = IntParameterOperationType.ADD, paramValue = 4 },
+			new ActionOnGO { type = ANIMATION_PARAM_CHANGE, obj = o["e"], animationState = "level", paramType = IntParameterOperationType.SET, paramValue = 3 },
+			new ActionOnGO { type = ANIMATION_PARAMETER_ACTION, obj = o["e"], animationState = "level", paramType = IntParameterOperationType.INCREASE },
+			new ActionOnGO { type = MOVE_TO_POSITION, obj = o["m"], copyTextureSource = o["target"] },
+			new ActionOnGO { type = COPY_DALSADEX_PARAMETER, obj = o["pq"], srcParamName = "points", paramName = "score" }));
+		Sprite hiddenSprite = GameScene.Shown(o["hidden"]);
+		Player.Frame();
+		Player.Frame();
+		Assert.Equal(0, GameScene.State(o["hidden"]));
+
+		Player.Tap(o["box"]);
+		Player.Frame();
+
+		Assert.Equal(1, GameScene.State(o["hidden"]));
+		Assert.Same(hiddenSprite, GameScene.Shown(o["hidden"]));
+		Assert.Null(GameScene.Shown(o["a"]));
+		Assert.Equal("leaf", GameScene.Shown(o["b"]).texture.name);
+		Assert.Equal(2, GameScene.State(o["c"]));
+		Assert.Equal(0, GameScene.State(o["d"]));
+		Animator e = o["e"].GetComponent<Animator>(), f = o["f"].GetComponent<Animator>();
+		Assert.True(e.GetBool("jump") && e.enabled);
+		Assert.False(f.GetBool("jump") || f.enabled);
+		Assert.Equal(4, e.GetInteger("level"));
+		Assert.Equal("box", GameScene.Shown(o["g"]).texture.name);
+		Assert.Equal("p", GameScene.Shown(o["h"]).texture.name);
+		Assert.Contains("AudioSource Main Camera plays moo", scene.log);
+		Assert.False(o["k"].activeSelf);
+		Assert.Equal(1, GameScene.State(o["opt"].transform.Find("checkbox").gameObject));
+		Assert.Equal(7, o["o"].GetComponent<SpriteRenderer>().sortingOrder);
+		Assert.Equal(5, Int(o["pp"], "score"));
+		Assert.Equal(9, Int(o["pq"], "score"));
+		Assert.Equal(o["target"].transform.position, o["m"].transform.position);
+	}
+
+	[Fact]
+	public void G13_WithChildrenReachesEveryChildAndActivateFindsTheDeactivated()
+	{
+		GameScene scene = new GameScene();
+		Dictionary<string, GameObject> o = null;
+		scene.Load("scene_game_1", () =>
+		{
+			o = Grid("box", "tree", "apple", "pot", "flower", "bush", "berry");
+			o["apple"].transform.SetParent(o["tree"].transform);
+			o["flower"].transform.SetParent(o["pot"].transform);
+			o["berry"].transform.SetParent(o["bush"].transform);
+		});
+		StartNode start = scene.Add<StartNode>(n => { n.type = SHOW; n.withChildObjects = true; n.objects.AddRange(new[] { o["tree"], o["pot"] }); });
+		EventNode click = Click(scene, o["box"],
+			new ActionOnGO { type = SHOW, obj = o["tree"], withAllChildObjects = true },
+			new ActionOnGO { type = ACTIVATE, obj = o["bush"], withAllChildObjects = true });
+		click.repeated = 2;
+		click.stepActionOnGO.Add(new ActionOnGO { type = HIDE, obj = o["tree"], withAllChildObjects = true });
+		click.stepActionOnGO.Add(GameScene.Act(HIDE, o["pot"]));
+		click.stepActionOnGO.Add(new ActionOnGO { type = DEACTIVATE, obj = o["bush"], withAllChildObjects = true });
+		GameScene.Join(start, click);
+		Player.Frame();
+		Player.Frame();
+
+		Player.Tap(o["box"]);
+		Assert.Equal(0, GameScene.State(o["apple"]));
+		Assert.Equal(0, GameScene.State(o["pot"]));
+		Assert.Equal(1, GameScene.State(o["flower"]));
+		Assert.False(o["bush"].activeSelf || o["berry"].activeSelf);
+
+		Player.Tap(o["box"]);
+		Assert.Equal(1, GameScene.State(o["apple"]));
+		Assert.True(o["bush"].activeSelf && o["berry"].activeSelf);
+	}
+
+	[Fact]
+	public void G13_SrcDstAndPathParametersInNamesResolve()
+	{
+		GameScene scene = new GameScene();
+		Dictionary<string, GameObject> o = null;
+		scene.Load("scene_game_1", () =>
+		{
+			o = Grid("cat", "bowl", "apple", "cat_tail", "bowl_full", "apple_core", "src_tail", "dst_full", "X", "X_core");
+			o["X"].transform.position = new Vector3(50, 50, 0);
+		});
+		StartNode start = scene.Add<StartNode>(n => { n.type = SHOW; n.objects.AddRange(new[] { o["cat_tail"], o["bowl_full"], o["apple_core"] }); });
+		EventNode drag = scene.Add<EventNode>(n =>
+		{
+			n.SetActionType(DalsadexDragType.DRAG);
+			n.srcGameObject.Add(o["cat"]);
+			n.dstGameObject.Add(o["bowl"]);
+			n.endActionOnGO.Add(GameScene.Act(HIDE, o["src_tail"]));
+			n.endActionOnGO.Add(GameScene.Act(HIDE, o["dst_full"]));
+		});
+		MultiPathNode paths = scene.Add<MultiPathNode>(n =>
+		{
+			n.multitasking = true;
+			n.parameters.Add(new TripleGameObject { paramName = o["X"], objs = new List<GameObject> { o["apple"] } });
+		});
+		GameScene.Join(start, drag);
+		GameScene.Join(start, paths);
+		GameScene.Join(paths, Click(scene, o["X"], GameScene.Act(HIDE, o["X_core"])));
+		Player.Frame();
+		Player.Frame();
+
+		Player.Drag(o["cat"], o["bowl"]);
+		Assert.Equal(0, GameScene.State(o["cat_tail"]));
+		Assert.Equal(0, GameScene.State(o["bowl_full"]));
+		Assert.Equal(1, GameScene.State(o["apple_core"]));
+
+		Player.Tap(o["apple"]);
+		Assert.Equal(0, GameScene.State(o["apple_core"]));
+	}
+
+	static DalsadexAnimationStateElement Frame(int from, int to, Sprite sprite, DalsadexColidorState collider, float waitTime = 0)
+	{
+		return new DalsadexAnimationStateElement { myStateFrom = from, myStateTo = to, sprite = sprite, colidor2d = collider, waitTime = waitTime };
+	}
+
+	[Fact]
+	public void G14_StateShowsItsFrameSpriteAndScale()
+	{
+		new GameScene();
+		GameObject lamp = GameScene.Sprite("lamp", 0, 0), other = GameScene.Sprite("other", 3, 0);
+		Sprite own = GameScene.Shown(lamp), dim = GameScene.Sprite("dim", 9, 9).GetComponent<SpriteRenderer>().sprite;
+		DalsadexState state = lamp.AddComponent<DalsadexState>();
+		other.AddComponent<DalsadexState>();
+		DalsadexAnimationState frames = lamp.AddComponent<DalsadexAnimationState>();
+		DalsadexAnimationStateElement first = Frame(1, 2, null, DalsadexColidorState.NOT_CHANGE);
+		first.selfSprite = true;
+		first.scale = 2;
+		first.scale_y = 3;
+		frames.frames.Add(first);
+		frames.frames.Add(Frame(3, 3, dim, DalsadexColidorState.NOT_CHANGE));
+
+		Player.Frame();
+		Assert.Same(own, GameScene.Shown(lamp));
+		Assert.Equal(new Vector3(2, 3, 2), lamp.transform.localScale);
+		Assert.Same(own.texture, frames.findNextTexture(2));
+		Assert.Null(frames.findNextTexture(5));
+
+		state.state = 3;
+		Player.Frame();
+		Assert.Same(dim, GameScene.Shown(lamp));
+		Assert.Equal(new Vector3(1, 1, 1), lamp.transform.localScale);
+
+		Sprite six = GameScene.Sprite("six", 9, 9).GetComponent<SpriteRenderer>().sprite;
+		AnimationStateUtils.AddState(lamp, 6, six);
+		other.GetComponent<DalsadexState>().addStates(new AnimationEvent { stringParameter = "lamp", intParameter = 3 });
+		Player.Frame();
+		Assert.Equal(6, state.state);
+		Assert.Same(six, GameScene.Shown(lamp));
+	}
+
+	[Fact]
+	public void G14_ColliderRulesAndWaitTimeOfFrames()
+	{
+		new GameScene();
+		GameObject lamp = GameScene.Sprite("lamp", 0, 0);
+		Sprite own = GameScene.Shown(lamp);
+		Behaviour[] colliders = { lamp.AddComponent<BoxCollider2D>(), lamp.AddComponent<CircleCollider2D>(), lamp.AddComponent<PolygonCollider2D>() };
+		foreach (Behaviour collider in colliders) collider.enabled = false;
+		DalsadexState state = lamp.AddComponent<DalsadexState>();
+		lamp.AddComponent<DalsadexAnimationState>().frames.AddRange(new[] {
+			Frame(1, 1, own, DalsadexColidorState.YES), Frame(2, 2, own, DalsadexColidorState.NO),
+			Frame(3, 3, null, DalsadexColidorState.BASE_ON_SPRITE, 1), Frame(4, 4, own, DalsadexColidorState.BASE_ON_SPRITE),
+			Frame(5, 5, own, DalsadexColidorState.NOT_CHANGE) });
+		var expected = new List<bool>();
+		var seen = new List<bool>();
+		foreach (var step in new[] { (1, true), (2, false), (4, true), (3, true), (0, false), (5, false) })
+		{
+			if (step.Item1 > 0) state.state = step.Item1;
+			else Player.Wait(1);
+			Player.Frame();
+			foreach (Behaviour collider in colliders) { expected.Add(step.Item2); seen.Add(collider.enabled); }
+		}
+		Assert.Equal(expected, seen);
+	}
+
+	[Theory]
+	[InlineData(IntParameterOperationType.INCREASE, 6, true)]
+	[InlineData(IntParameterOperationType.DECREASE, 4, true)]
+	[InlineData(IntParameterOperationType.ADD, 8, true)]
+	[InlineData(IntParameterOperationType.SUBTRACT, 2, true)]
+	[InlineData(IntParameterOperationType.SET, 3, true)]
+	[InlineData((IntParameterOperationType)0, 5, false)]
+	public void G15_OperationOnThisChangesTheCalledObjectsInt(IntParameterOperationType type, int expected, bool result)
+	{
+		new GameScene();
+		GameObject counter = GameScene.Sprite("counter", 0, 0);
+		Ints(counter, "score", 5);
+		Player.Frame();
+		var operation = new IntParameterOperation { operationObject = new GameObject("this"), name = "score", type = type, value = 3 };
+		Assert.Equal(result, DalsadexParameter.PerformOperation(operation, counter));
+		Assert.Equal(expected, Int(counter, "score"));
+	}
+
+	[Fact]
+	public void G15_UnknownNameOrMissingParameterGivesFalse()
+	{
+		new GameScene();
+		GameObject counter = GameScene.Sprite("counter", 0, 0), other = GameScene.Sprite("other", 2, 0), plain = GameScene.Sprite("plain", 4, 0);
+		Ints(counter, "score", 5);
+		Ints(other, "goal", 4);
+		Player.Frame();
+		var set = new IntParameterOperation { operationObject = other, name = "score", type = IntParameterOperationType.SET, value = 1 };
+		Assert.False(DalsadexParameter.PerformOperation(set, counter));
+		Assert.Equal(5, Int(counter, "score"));
+
+		var byConstant = new IntParameterCondition { name = "score", value = 5 };
+		var byOther = new IntParameterCondition { name = "score", conditionType = IntParameterConditionType.GREATER_THAN_OTHER_OBJECT, secondObject = other, secondObjectParamName = "lives" };
+		Assert.False(IntParameterCondition.conditionSatisfied(null, byConstant));
+		Assert.False(IntParameterCondition.conditionSatisfied(plain, byConstant));
+		Assert.False(IntParameterCondition.conditionSatisfied(other, byConstant));
+		Assert.False(IntParameterCondition.conditionSatisfied(counter, byOther));
+	}
+
+	[Theory]
+	[InlineData(IntParameterConditionType.EQUAL, 5, true)]
+	[InlineData(IntParameterConditionType.GREATER, 5, false)]
+	[InlineData(IntParameterConditionType.LESS, 6, true)]
+	[InlineData(IntParameterConditionType.GREATER_OR_EQUAL, 5, true)]
+	[InlineData(IntParameterConditionType.LESS_OR_EQUAL, 4, false)]
+	[InlineData(IntParameterConditionType.EQUAL_TO_OTHER_OBJECT, 5, false)]
+	[InlineData(IntParameterConditionType.GREATER_THAN_OTHER_OBJECT, 9, true)]
+	[InlineData(IntParameterConditionType.LESS_THAN_OTHER_OBJECT, 9, false)]
+	[InlineData(IntParameterConditionType.GREATER_OR_EQUAL_THAN_OTHER_OBJECT, 9, true)]
+	[InlineData(IntParameterConditionType.LESS_OR_EQUAL_THAN_OTHER_OBJECT, 9, false)]
+	public void G15_ConditionComparesWithConstantOrOtherObject(IntParameterConditionType type, int value, bool expected)
+	{
+		new GameScene();
+		GameObject counter = GameScene.Sprite("counter", 0, 0), other = GameScene.Sprite("other", 2, 0);
+		Ints(counter, "score", 5);
+		Ints(other, "goal", 4);
+		Player.Frame();
+		var condition = new IntParameterCondition { name = "score", conditionType = type, value = value, secondObject = other, secondObjectParamName = "goal" };
+		Assert.Equal(expected, IntParameterCondition.conditionSatisfied(counter, condition));
+	}
+}
