@@ -504,7 +504,7 @@ public class DalsadexOldManager : MonoBehaviour {
 			if (behaviour.dragType == DalsadexDragType.CLICK && behaviour.source == obj) {
 				if ((behaviour.myStateFrom <= state && behaviour.myStateTo >= state)  || (inArray(behaviour.myStateIn, state)) ) {
 					foreach (DalsadexAction act in behaviour.stateTo) {
-						setState(act.obj, act.actionType, act.value, null);
+						setState(act.obj, act.actionType, act.value, obj);
 						if (act.audioClip != null) {
 							Camera.main.GetComponent<AudioSource>().PlayOneShot(act.audioClip);
 						}

@@ -309,4 +309,238 @@ public class GameObjectsTests
 		var condition = new IntParameterCondition { name = "score", conditionType = type, value = value, secondObject = other, secondObjectParamName = "goal" };
 		Assert.Equal(expected, IntParameterCondition.conditionSatisfied(counter, condition));
 	}
+
+	/// <summary>A game scene whose info panel has no text, so nothing holds the hint back.</summary>
+	static GameScene QuietScene()
+	{
+		GameScene scene = new GameScene();
+		Player.AddResource("prefabs/InfoAboutScene", new GameObject("InfoAboutScene"));
+		return scene;
+	}
+
+	static ShowHint Finger()
+	{
+		return GameObject.Find("palec").GetComponent<ShowHint>();
+	}
+
+	static Touch At(GameObject go, TouchPhase phase)
+	{
+		return new Touch { position = Camera.main.WorldToScreenPoint(go.transform.position), phase = phase, deltaPosition = new Vector2(3, 3), deltaTime = Player.FrameTime };
+	}
+
+	[Fact]
+	public void G16_FingerPressesAClickSourceAfterTheWaitAndTouchesRestartIt()
+	{
+		GameScene scene = new GameScene();
+		GameObject box = null, blank = null;
+		scene.Load("scene_game_1", () =>
+		{
+			box = GameScene.Sprite("box", 2, 0);
+			blank = new GameObject("blank");
+			blank.transform.position = new Vector3(-5, -3, 0);
+		});
+		StartNode start = scene.Add<StartNode>(n => n.type = SHOW);
+		GameScene.Join(start, Click(scene, box));
+		GameScene.Join(start, scene.Add<WaitNode>(n => n.stepTime = 1000));
+		Player.Wait(13);
+		ShowHint hint = Finger();
+		Assert.Equal(ShowHintState.WAIT_FOR_HINT, hint.state);
+
+		Player.Tap(blank);
+		Player.Wait(10);
+		Player.Tap(blank);
+		Player.Wait(10);
+		Assert.Equal(ShowHintState.WAIT_FOR_HINT, hint.state);
+		Player.Wait(2.5f);
+		Assert.Equal(ShowHintState.CLICK, hint.state);
+		Assert.True(hint.GetComponent<MeshRenderer>().enabled);
+		Assert.Equal(box.transform.position, hint.transform.position);
+		Assert.Equal(1, hint.GetComponent<Animator>().GetInteger("down"));
+
+		Player.Wait(4);
+		Assert.Equal(ShowHintState.WAIT_FOR_HINT, hint.state);
+		Assert.False(hint.GetComponent<MeshRenderer>().enabled);
+	}
+
+	[Theory]
+	[InlineData(DalsadexDragType.DRAG, ShowHintState.END_WAITING, 0)]
+	[InlineData(DalsadexDragType.MOVE, ShowHintState.SHAKE_FINGER, 1)]
+	public void G16_FingerMovesFromSourceToDestination(DalsadexDragType type, ShowHintState end, int shake)
+	{
+		GameScene scene = QuietScene();
+		GameObject cat = null, bowl = null;
+		scene.Load("scene_game_1", () => { cat = GameScene.Sprite("cat", -1, 0); bowl = GameScene.Sprite("bowl", 1, 0); });
+		GameScene.Join(scene.Add<StartNode>(n => n.type = SHOW), scene.Add<EventNode>(n =>
+		{
+			n.SetActionType(type);
+			n.srcGameObject.Add(cat);
+			n.dstGameObject.Add(bowl);
+		}));
+		Player.Wait(12.1f);
+		ShowHint hint = Finger();
+		Assert.Equal(ShowHintState.START_POINT, hint.state);
+		Assert.Equal(cat.transform.position, hint.transform.position);
+
+		Player.Wait(4.5f);
+		Assert.Equal(end, hint.state);
+		Assert.Equal(bowl.transform.position, hint.transform.position);
+		Assert.Equal(shake, hint.GetComponent<Animator>().GetInteger("shake"));
+	}
+
+	[Fact]
+	public void G16_FingerClosesACircleAtTheFirstDot()
+	{
+		GameScene scene = QuietScene();
+		GameObject pen = null;
+		Dictionary<string, GameObject> dots = null;
+		scene.Load("scene_game_1", () => { pen = GameScene.Sprite("pen", -4, -3); dots = Grid("d0", "d1", "d2"); });
+		GameScene.Join(scene.Add<StartNode>(n => n.type = SHOW), scene.Add<EventNode>(n =>
+		{
+			n.srcGameObject.Add(pen);
+			n.dstGameObject.AddRange(dots.Values);
+			n.isCircle = true;
+			n.SetActionType(DalsadexDragType.ROUND);
+		}));
+		Player.Frame();
+		Player.Frame();
+		Player.Frame(At(pen, TouchPhase.Began));
+		foreach (GameObject dot in dots.Values) Player.Frame(At(dot, TouchPhase.Moved));
+		Player.Frame(At(dots["d2"], TouchPhase.Ended));
+		Assert.Equal(-1, GameScene.State(dots["d0"]));
+
+		Player.Wait(12.1f);
+		Assert.Equal(ShowHintState.START_POINT, Finger().state);
+		Assert.Equal(pen.transform.position, Finger().from);
+		Assert.Equal(dots["d0"].transform.position, Finger().to);
+	}
+
+	[Fact]
+	public void G16_RegisteredBehaviourIsHintedUnlessItsStateIsExcluded()
+	{
+		GameScene scene = QuietScene();
+		GameObject lamp = null;
+		scene.Load("scene_game_1", () => { lamp = GameScene.Sprite("lamp", 1, 1); lamp.AddComponent<DalsadexState>(); });
+		scene.camera.AddComponent<HintSettings>().notHintStates = new[] { 2 };
+		Player.Frame();
+		ActionUtils.ClickActionCreate(lamp, 1, 2, null);
+		Player.Wait(12.1f);
+		Assert.Equal(ShowHintState.CLICK, Finger().state);
+		Assert.Equal(lamp.transform.position, Finger().transform.position);
+
+		DalsadexState.setState(lamp, 2);
+		Player.Wait(16);
+		Assert.Equal(ShowHintState.WAIT_FOR_HINT, Finger().state);
+	}
+
+	/// <summary>Loads a scene whose Main Camera has the old manager instead of DalsadexManager.</summary>
+	static DalsadexOldManager OldManager()
+	{
+		DalsadexOldManager manager = null;
+		Player.AddScene("scene_old", () =>
+		{
+			GameObject camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			camera.AddComponent<AudioSource>();
+			manager = camera.AddComponent<DalsadexOldManager>();
+			manager.touchInputMask = -1;
+		});
+		Player.LoadScene("scene_old");
+		return manager;
+	}
+
+	static GameObject Stated(string name, float x, float y, int state)
+	{
+		GameObject go = GameScene.Sprite(name, x, y);
+		go.AddComponent<DalsadexState>().state = state;
+		go.AddComponent<BoxCollider2D>();
+		return go;
+	}
+
+	static DalsadexAction To(GameObject go, DalsadexActionType type, int value, AudioClip clip = null)
+	{
+		return new DalsadexAction { obj = go, actionType = type, value = value, audioClip = clip };
+	}
+
+	[Fact]
+	public void G17_OldManagerUnpacksBehavioursAndRunsTapsDropsAndMoves()
+	{
+		GameScene scene = new GameScene();
+		DalsadexOldManager manager = OldManager();
+		GameObject a = Stated("a", -3, 2, 1), b = Stated("b", 0, 2, 1), cat = Stated("cat", -3, -2, 1), bowl = Stated("bowl", 3, -2, 1);
+		GameObject pig = Stated("pig", -6, 0, 1), mud = Stated("mud", 6, 0, 1);
+		manager.complexbehaviours = new[] {
+			new DalsadexElementComplex { dragType = DalsadexDragType.CLICK, myStateFrom = 1, myStateTo = 1, source = new[] { a, b }, destation = new GameObject[0],
+				stateTo = new[] { To(new GameObject("src"), DalsadexActionType.SET, 2, Clip("ding")) } },
+			new DalsadexElementComplex { dragType = DalsadexDragType.MOVE, myStateFrom = 1, myStateTo = 1, destationStateFrom = 1, destationStateTo = 1,
+				source = new[] { pig }, destation = new[] { mud }, stateTo = new[] { To(mud, DalsadexActionType.ADD, 1) } } };
+		manager.pairbehaviours = new[] {
+			new DalsadexPair { dragType = DalsadexDragType.DROP, myStateFrom = 1, myStateTo = 1, destationStateFrom = 1, destationStateTo = 1,
+				pairs = new[] { new DalsadexSinglePair { source = cat, destation = bowl } }, stateTo = new[] { To(new GameObject("dst"), DalsadexActionType.ADD, 1) } } };
+		Player.Frame();
+		Player.Tap(a);
+		Assert.Equal(1, GameScene.State(a));
+
+		Player.Wait(2);
+		Player.Tap(a);
+		Assert.Equal(2, GameScene.State(a));
+		Assert.Equal(1, GameScene.State(b));
+		Assert.Contains("AudioSource Main Camera plays ding", scene.log);
+
+		Vector3 catHome = cat.transform.position;
+		Player.Drag(cat, bowl);
+		Player.Drag(cat, bowl);
+		Assert.Equal(2, GameScene.State(bowl));
+		Assert.Equal(catHome, cat.transform.position);
+
+		Player.Frame(At(pig, TouchPhase.Began));
+		for (int i = 0; i < 4; i++) Player.Frame(At(mud, TouchPhase.Moved));
+		Assert.Equal(1, GameScene.State(mud));
+		Player.Frame(At(mud, TouchPhase.Moved));
+		Assert.Equal(2, GameScene.State(mud));
+	}
+
+	[Fact]
+	public void G17_OldManagerStateRangesAndActionTypes()
+	{
+		new GameScene();
+		DalsadexOldManager manager = OldManager();
+		GameObject k = Stated("k", 0, 0, 1), t = Stated("t", 2, 0, 3), n = Stated("n", 4, 0, 7), m = Stated("m", 6, 0, 9);
+		manager.complexbehaviours = new[] {
+			new DalsadexElementComplex { dragType = DalsadexDragType.CLICK, myStateFrom = 1, myStateTo = 2, source = new[] { k }, destation = new GameObject[0],
+				stateTo = new[] { To(t, DalsadexActionType.ADD, 2), To(m, DalsadexActionType.COPY, 0) } },
+			new DalsadexElementComplex { dragType = DalsadexDragType.CLICK, myStateFrom = 5, myStateTo = 6, myStateIn = new[] { 1 }, source = new[] { k }, destation = new GameObject[0],
+				stateTo = new[] { To(n, DalsadexActionType.DECREASE, 3) } },
+			new DalsadexElementComplex { dragType = DalsadexDragType.CLICK, myStateFrom = 3, myStateTo = 4, source = new[] { k }, destation = new GameObject[0],
+				stateTo = new[] { To(n, DalsadexActionType.SET, 100) } } };
+		Player.Wait(2.1f);
+		Player.Tap(k);
+		Assert.Equal(5, GameScene.State(t));
+		Assert.Equal(1, GameScene.State(m));
+		Assert.Equal(4, GameScene.State(n));
+	}
+
+	[Fact]
+	public void G17_ActionUtilsRegistersToggleAndDragOnTheManager()
+	{
+		GameScene scene = QuietScene();
+		GameObject lamp = null, cat = null, bowl = null;
+		scene.Load("scene_game_1", () => { lamp = Stated("lamp", 0, 0, 1); cat = Stated("cat", 2, 0, 1); bowl = Stated("bowl", 4, 0, 1); });
+		Player.Frame();
+		DalsadexManager manager = scene.manager;
+		ActionUtils.ClickActionCreate(lamp, 1, 2, null);
+		DalsadexElement drag = ActionUtils.DragActionCreate(cat, 1, 1, bowl, 1, 1, new List<DalsadexAction> { To(bowl, DalsadexActionType.SET, 2) });
+		Assert.False(manager.canBeMoved(cat));
+		ActionUtils.ApplyAction(drag);
+		Assert.Equal(3, manager.behaviours.Length);
+		Assert.True(manager.canBeClicked(lamp) && manager.canBeMoved(cat) && manager.isActive(drag));
+
+		DalsadexState.setState(lamp, 2);
+		Assert.True(manager.canBeClicked(lamp));
+		DalsadexState.setState(lamp, 3);
+		Assert.False(manager.canBeClicked(lamp));
+		Assert.False(manager.isActive(ActionUtils.DragActionCreate(cat, 1, 1, bowl, 1, 1, new List<DalsadexAction> { To(bowl, DalsadexActionType.SET, 0) })));
+		DalsadexState.setState(bowl, 2);
+		Assert.False(manager.canBeMoved(cat) || manager.isActive(drag));
+	}
 }
