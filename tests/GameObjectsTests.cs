@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using IxriTix;
 using UnityEngine;
 using Xunit;
@@ -542,5 +543,268 @@ public class GameObjectsTests
 		Assert.False(manager.isActive(ActionUtils.DragActionCreate(cat, 1, 1, bowl, 1, 1, new List<DalsadexAction> { To(bowl, DalsadexActionType.SET, 0) })));
 		DalsadexState.setState(bowl, 2);
 		Assert.False(manager.canBeMoved(cat) || manager.isActive(drag));
+	}
+
+	/// <summary>A bare Main Camera with an AudioSource, for the components that need one.</summary>
+	static void MainCamera()
+	{
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<AudioSource>();
+	}
+
+	[Fact]
+	public void G18_SequenceInOrderDrawsLinesAndFinishesAndAnEarlyLiftStartsOver()
+	{
+		new GameScene();
+		MainCamera();
+		GameObject line = new GameObject("line");
+		line.AddComponent<LineRenderer>();
+		Player.AddResource("line", line);
+		Dictionary<string, GameObject> o = Grid("s1", "s2", "s3", "target");
+		foreach (GameObject go in o.Values) go.AddComponent<BoxCollider2D>();
+		o["target"].AddComponent<DalsadexState>();
+		DalsadexSequence sequence = new GameObject("sequence").AddComponent<DalsadexSequence>();
+		sequence.touchInputMask = -1;
+		sequence.objects = new[] { o["s1"], o["s2"], o["s3"] };
+		sequence.drawLines = sequence.hideWhenFinished = true;
+		sequence.lineElement = line;
+		sequence.stateTo = new[] { To(o["target"], DalsadexActionType.SET, 2) };
+		Player.Frame();
+
+		Player.Frame(At(o["s1"], TouchPhase.Began));
+		Player.Frame(At(o["s2"], TouchPhase.Moved));
+		LineRenderer[] lines = Object.FindObjectsOfType<LineRenderer>();
+		Assert.Equal(2, lines.Length);
+		Assert.Equal(new Vector3(-6, 3.5f, -1), lines[0].GetPosition(1));
+		Player.Frame(At(o["s2"], TouchPhase.Ended));
+		Assert.Empty(Object.FindObjectsOfType<LineRenderer>());
+		Assert.Equal(1, GameScene.State(o["target"]));
+
+		Player.Frame(At(o["s1"], TouchPhase.Began));
+		Player.Frame(At(o["s2"], TouchPhase.Moved));
+		Player.Frame(At(o["s3"], TouchPhase.Moved));
+		Assert.Equal(2, GameScene.State(o["target"]));
+		Assert.False(o["s1"].activeSelf || o["s3"].activeSelf);
+	}
+
+	[Fact]
+	public void G19_ChangeSceneFiveSecondsAfterTheStateIsReached()
+	{
+		GameScene scene = new GameScene();
+		Player.AddScene("scene_next", () => { });
+		MainCamera();
+		GameObject star = Stated("star", 0, 0, 1);
+		ChangeScene change = new GameObject("change").AddComponent<ChangeScene>();
+		change.who = star;
+		change.state = 2;
+		change.nameofscene = "scene_next";
+		change.audioClip = Clip("yay");
+		Player.Frame();
+		Assert.DoesNotContain("AudioSource Main Camera plays yay", scene.log);
+		DalsadexState.setState(star, 2);
+		Player.Frame();
+		Assert.Contains("AudioSource Main Camera plays yay", scene.log);
+		Player.Wait(4.9f);
+		Assert.NotEqual("scene_next", Application.loadedLevelName);
+		Player.Wait(0.2f);
+		Assert.Equal("scene_next", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void G19_ChangeSceneComplexWaitsForEveryConditionAndPlaysItsClipBefore()
+	{
+		GameScene scene = new GameScene();
+		Player.AddScene("scene_next", () => { });
+		MainCamera();
+		GameObject a = Stated("a", 0, 0, 2), b = Stated("b", 2, 0, 7);
+		ChangeSceneComplex change = new GameObject("change").AddComponent<ChangeSceneComplex>();
+		change.conditions = new[] {
+			new ChangeSceneCondition { who = a, acceptableState1 = 1, acceptableState2 = 2, acceptableState3 = 3 },
+			new ChangeSceneCondition { who = b, acceptableState1 = 3, acceptableState2 = 4, acceptableState3 = 5 } };
+		change.seconds = 6;
+		change.nameofscene = "scene_next";
+		change.audioClip = Clip("yay");
+		Player.Wait(1);
+		DalsadexState.setState(b, 4);
+		Player.Wait(2.4f);
+		Assert.DoesNotContain("AudioSource Main Camera plays yay", scene.log);
+		Player.Wait(0.2f);
+		Assert.Contains("AudioSource Main Camera plays yay", scene.log);
+		Player.Wait(3.5f);
+		Assert.Equal("scene_next", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void G19_ChangeSceneComplexGeneralTakesAnyAcceptableStateAndEscapeLoadsAtOnce()
+	{
+		GameScene scene = new GameScene();
+		Player.AddScene("scene_next", () => { });
+		MainCamera();
+		GameObject a = Stated("a", 0, 0, 5);
+		ChangeSceneComplexGeneral change = new GameObject("change").AddComponent<ChangeSceneComplexGeneral>();
+		change.conditions = new[] { new ChangeSceneConditionGeneral { who = a, acceptableStates = new[] { 1, 5 } } };
+		change.nameofscene = "scene_next";
+		change.audioClip = Clip("yay");
+		Player.Wait(4.9f);
+		Assert.Contains("AudioSource Main Camera plays yay", scene.log);
+		Assert.NotEqual("scene_next", Application.loadedLevelName);
+		Player.KeyUp(KeyCode.Escape);
+		Player.Frame();
+		Assert.Equal("scene_next", Application.loadedLevelName);
+	}
+
+	static FollowPath Walker(GameObject go, float x, float speed)
+	{
+		GameObject point = new GameObject("point");
+		point.transform.position = new Vector3(x, go.transform.position.y, 0);
+		FollowPath path = go.AddComponent<FollowPath>();
+		path.points.Add(point.transform);
+		path.speed = speed;
+		return path;
+	}
+
+	[Fact]
+	public void G20_AnimationStartAndStopOfFollowPathStartAndStopTheWalk()
+	{
+		GameScene scene = QuietScene();
+		GameObject box = null, walker = null;
+		FollowPath path = null;
+		scene.Load("scene_game_1", () =>
+		{
+			box = GameScene.Sprite("box", 0, -3);
+			walker = GameScene.Sprite("walker", -6, 2);
+			path = Walker(walker, 6, 1);
+			path.stop = true;
+		});
+		EventNode click = Click(scene, box, new ActionOnGO { type = ANIMATION_STOP, obj = walker, animationState = "FollowPath" });
+		click.repeated = 2;
+		click.stepActionOnGO.Add(new ActionOnGO { type = ANIMATION_START, obj = walker, animationState = "FollowPath" });
+		GameScene.Join(scene.Add<StartNode>(n => n.type = SHOW), click);
+		Player.Wait(1);
+		Assert.Equal(-6, walker.transform.position.x);
+
+		Player.Tap(box);
+		Player.Wait(1);
+		float x = walker.transform.position.x;
+		Assert.InRange(x, -5.1f, -4.9f);
+		Player.Tap(box);
+		x = walker.transform.position.x;
+		Player.Wait(1);
+		Assert.True(path.stop);
+		Assert.Equal(x, walker.transform.position.x);
+	}
+
+	[Fact]
+	public void G20_ListedObjectStopsTheWalkAndItsOperationsRunOnce()
+	{
+		new GameScene();
+		Dictionary<string, GameObject> o = Grid("walker", "bush", "wall");
+		o["bush"].transform.position = new Vector3(2, 3.5f, 0);
+		o["wall"].transform.position = new Vector3(5, 3.5f, 0);
+		foreach (GameObject go in o.Values) go.AddComponent<BoxCollider2D>();
+		FollowPath path = Walker(o["walker"], 10, 5);
+		Ints(o["walker"], "score", 0);
+		StopFollowPathWhenTouched stopper = o["walker"].AddComponent<StopFollowPathWhenTouched>();
+		stopper.stopTouchGOList.Add(o["wall"]);
+		stopper.operations.Add(new IntParameterOperation { operationObject = new GameObject("this"), name = "score", type = IntParameterOperationType.INCREASE });
+		Player.Wait(3);
+		Assert.True(path.stop);
+		Assert.InRange(o["walker"].transform.position.x, 3.5f, 4.5f);
+		Assert.Equal(1, Int(o["walker"], "score"));
+
+		o["walker"].transform.position = new Vector3(20, 3.5f, 0);
+		Player.Frame();
+		o["walker"].transform.position = new Vector3(5, 3.5f, 0);
+		Player.Frame();
+		Assert.Equal(1, Int(o["walker"], "score"));
+	}
+
+	static Mesh Squares(int count)
+	{
+		var vertices = new List<Vector3>();
+		var triangles = new List<int>();
+		for (int i = 0; i < count; i++)
+		{
+			int first = vertices.Count;
+			vertices.AddRange(new[] { new Vector3(3 * i, 0, 0), new Vector3(3 * i + 1, 0, 0), new Vector3(3 * i + 1, 1, 0), new Vector3(3 * i, 1, 0) });
+			triangles.AddRange(new[] { first, first + 1, first + 2, first, first + 2, first + 3 });
+		}
+		return new Mesh { vertices = vertices.ToArray(), triangles = triangles.ToArray() };
+	}
+
+	[Fact]
+	public void G21_PolygonTakesTheMeshOutlinesAtStartAndEveryMinTimeUpdate()
+	{
+		new GameScene();
+		MainCamera();
+		GameObject body = new GameObject("body");
+		SkinnedMeshRenderer skin = body.AddComponent<SkinnedMeshRenderer>();
+		skin.sharedMesh = Squares(1);
+		body.AddComponent<UpdatePolygonCollider2d>();
+		Player.Frame();
+		PolygonCollider2D polygon = body.GetComponent<PolygonCollider2D>();
+		Assert.Equal(1, polygon.pathCount);
+		Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1) }, polygon.GetPath(0));
+
+		skin.sharedMesh = Squares(2);
+		Player.Frame();
+		Assert.Equal(1, polygon.pathCount);
+		Player.Wait(0.5f);
+		Assert.Equal(2, polygon.pathCount);
+		Assert.Equal(new Vector2(3, 0), polygon.GetPath(1)[0]);
+	}
+
+	[Fact]
+	public void G22_DecalsWithAnEmptyTagAreCountedUntilTheLastLeaves()
+	{
+		new GameScene();
+		GameObject car = new GameObject("car");
+		car.AddComponent<BoxCollider>();
+		DecalDetection detection = car.AddComponent<DecalDetection>();
+		GameObject[] decals = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			decals[i] = new GameObject("decal");
+			decals[i].tag = i < 2 ? "" : "Player";
+			decals[i].transform.position = new Vector3(10, 0, 0);
+			decals[i].AddComponent<BoxCollider>();
+		}
+		Player.Frame();
+		decals[2].transform.position = Vector3.zero;
+		Player.Frame();
+		Assert.False(detection.AnyDectected);
+		decals[0].transform.position = decals[1].transform.position = Vector3.zero;
+		Player.Frame();
+		Assert.True(detection.AnyDectected);
+		decals[0].transform.position = new Vector3(10, 0, 0);
+		Player.Frame();
+		Assert.True(detection.AnyDectected);
+		decals[1].transform.position = new Vector3(10, 0, 0);
+		Player.Frame();
+		Assert.False(detection.AnyDectected);
+	}
+
+	[Fact]
+	public void G23_ObjectSoundsAreTranslatedAndNamedSoundsLookedUp()
+	{
+		GameScene scene = new GameScene();
+		MainCamera();
+		Player.AddResource("Translations/en/moo", Clip("moo_en"));
+		GameObject cow = new GameObject("cow");
+		DalsadexObjectSound sound = cow.AddComponent<DalsadexObjectSound>();
+		sound.sounds.AddRange(new[] { Clip("moo"), null, Clip("baa") });
+		MapNameToSound.soundsMap.Clear();
+		new GameObject("map").AddComponent<MapNameToSound>().sounds = new List<Name2SoundElement> {
+			new Name2SoundElement(new[] { Clip("woof"), Clip("bark") }) { Name = "dog" }, new Name2SoundElement("fish") };
+		Player.Frame();
+		Assert.Equal(new[] { "moo_en", "baa" }, sound.sounds.Select(clip => clip.name));
+		DalsadexObjectSound.playSound(cow);
+		Assert.Contains(scene.log, line => line == "AudioSource Main Camera plays moo_en" || line == "AudioSource Main Camera plays baa");
+
+		Assert.Contains(MapNameToSound.getAudio("dog").name, new[] { "woof", "bark" });
+		Assert.Null(MapNameToSound.getAudio("fish"));
+		Assert.Null(MapNameToSound.getAudio("cat"));
 	}
 }
