@@ -589,12 +589,19 @@ public class GameObjectsTests
 		Assert.False(o["s1"].activeSelf || o["s3"].activeSelf);
 	}
 
-	[Fact]
-	public void G19_ChangeSceneFiveSecondsAfterTheStateIsReached()
+	/// <summary>A scene with a Main Camera, and "scene_next" registered to go to.</summary>
+	static GameScene ToNextScene()
 	{
 		GameScene scene = new GameScene();
 		Player.AddScene("scene_next", () => { });
 		MainCamera();
+		return scene;
+	}
+
+	[Fact]
+	public void G19_ChangeSceneFiveSecondsAfterTheStateIsReached()
+	{
+		GameScene scene = ToNextScene();
 		GameObject star = Stated("star", 0, 0, 1);
 		ChangeScene change = new GameObject("change").AddComponent<ChangeScene>();
 		change.who = star;
@@ -615,9 +622,7 @@ public class GameObjectsTests
 	[Fact]
 	public void G19_ChangeSceneComplexWaitsForEveryConditionAndPlaysItsClipBefore()
 	{
-		GameScene scene = new GameScene();
-		Player.AddScene("scene_next", () => { });
-		MainCamera();
+		GameScene scene = ToNextScene();
 		GameObject a = Stated("a", 0, 0, 2), b = Stated("b", 2, 0, 7);
 		ChangeSceneComplex change = new GameObject("change").AddComponent<ChangeSceneComplex>();
 		change.conditions = new[] {
@@ -639,9 +644,7 @@ public class GameObjectsTests
 	[Fact]
 	public void G19_ChangeSceneComplexGeneralTakesAnyAcceptableStateAndEscapeLoadsAtOnce()
 	{
-		GameScene scene = new GameScene();
-		Player.AddScene("scene_next", () => { });
-		MainCamera();
+		GameScene scene = ToNextScene();
 		GameObject a = Stated("a", 0, 0, 5);
 		ChangeSceneComplexGeneral change = new GameObject("change").AddComponent<ChangeSceneComplexGeneral>();
 		change.conditions = new[] { new ChangeSceneConditionGeneral { who = a, acceptableStates = new[] { 1, 5 } } };
