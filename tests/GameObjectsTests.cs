@@ -477,8 +477,10 @@ public class GameObjectsTests
 				source = new[] { pig }, destation = new[] { mud }, stateTo = new[] { To(mud, DalsadexActionType.ADD, 1) } } };
 		manager.pairbehaviours = new[] {
 			new DalsadexPair { dragType = DalsadexDragType.DROP, myStateFrom = 1, myStateTo = 1, destationStateFrom = 1, destationStateTo = 1,
-				pairs = new[] { new DalsadexSinglePair { source = cat, destation = bowl } }, stateTo = new[] { To(new GameObject("dst"), DalsadexActionType.ADD, 1) } } };
+				pairs = new[] { new DalsadexSinglePair { source = cat, destation = bowl, mixed = true } }, stateTo = new[] { To(new GameObject("dst"), DalsadexActionType.ADD, 1) } } };
 		Player.Frame();
+		Assert.Equal(5, manager.behaviours.Length);
+		Assert.Contains(manager.behaviours, e => e.source == bowl && e.destation == cat && e.stateTo[0].obj == cat);
 		Player.Tap(a);
 		Assert.Equal(1, GameScene.State(a));
 
