@@ -49,7 +49,6 @@ namespace UnityEngine
 		float endTime;
 
 		public AudioClip clip;
-		public float volume = 1f;
 
 		public bool isPlaying { get { return Time.time < endTime; } }
 
@@ -66,7 +65,6 @@ namespace UnityEngine
 
 		public void Play() { Start(clip); }
 		public void PlayOneShot(AudioClip c) { Start(c); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { Start(c); }
 
 		public void Stop()
 		{

@@ -34,7 +34,6 @@ namespace UnityEngine
 		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
 }
 
@@ -48,7 +47,6 @@ namespace UnityEditor
 		public static Enum EnumPopup(Enum selected, params GUILayoutOption[] options) { return selected; }
 		public static int IntField(int value, params GUILayoutOption[] options) { return value; }
 		public static bool Toggle(bool value, params GUILayoutOption[] options) { return value; }
-		public static void LabelField(string label, params GUILayoutOption[] options) { }
 	}
 }
 

@@ -73,17 +73,7 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Instantiate((Object)original);
-		}
-
 		public static void Destroy(Object obj)
-		{
-			World.MarkForDestroy(obj);
-		}
-
-		public static void Destroy(Object obj, float delay)
 		{
 			World.MarkForDestroy(obj);
 		}
@@ -97,13 +87,6 @@ namespace UnityEngine
 		{
 			T[] all = FindObjectsOfType<T>();
 			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (Object o in World.FindAll(type))
-				return o;
-			return null;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -154,14 +137,11 @@ namespace UnityEngine
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public Component GetComponent(string type) { return owner.GetComponent(type); }
-		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-		public bool isActiveAndEnabled { get { return enabled && owner.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -210,8 +190,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 		public int layer;
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name)
 		{
@@ -288,14 +266,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in components)
-				if (c is T t && !c.destroyed) list.Add(t);
-			return list.ToArray();
-		}
-
 		public void SendMessage(string methodName) { World.Send(this, methodName); }
 		public void SendMessage(string methodName, object value) { World.Send(this, methodName, value); }
 
@@ -314,7 +284,6 @@ namespace UnityEngine
 
 		public Vector3 localPosition;
 		public Vector3 localScale = Vector3.one;
-		public Quaternion rotation = Quaternion.identity;
 
 		public Vector3 position
 		{
@@ -354,7 +323,6 @@ namespace UnityEngine
 		}
 
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		public Transform Find(string childName)
 		{
