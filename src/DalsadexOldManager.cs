@@ -206,11 +206,6 @@ public class DalsadexOldManager : MonoBehaviour {
 							eAct.audioClip = act.audioClip;
 							eAct.lastTimePlayed = act.lastTimePlayed;
 							eAct.obj = findGameObjectByName(act.obj, s, null);
-							if (act.obj.name == "src") {
-								eAct.obj = s;
-							} else {
-								eAct.obj = act.obj;
-							}
 							eAct.value = act.value;
 						}
 						list.Add(e);

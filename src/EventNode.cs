@@ -244,6 +244,8 @@ public class EventNode : DalsadexNode
         list.AddRange(dstGameObject);
         foreach (ActionOnGO actionOnGO in endActionOnGO)
             list.Add(actionOnGO.obj);
+        foreach (ActionOnGO actionOnGO in stepActionOnGO)
+            list.Add(actionOnGO.obj);
         return list;
     }
 

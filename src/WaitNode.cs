@@ -131,6 +131,8 @@ public class WaitNode : DalsadexNode
 
         foreach (ActionOnGO actionOnGO in endActionOnGO)
             list.Add(actionOnGO.obj);
+        foreach (ActionOnGO actionOnGO in stepActionOnGO)
+            list.Add(actionOnGO.obj);
         return list;
     }
 

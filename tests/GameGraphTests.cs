@@ -196,19 +196,19 @@ public class GameGraphTests
 		click.fakeSound.audioClip = Clip("wrong");
 		click.endSound.audioClip = Clip("ding");
 		GameScene.Join(click, scene.Add<EndNode>(n => n.secondsBeforeExit = 100));
-		Start(click, star, counter);
+		Start(click, star);
 		Player.Frame();
 		Player.Tap(fake);
 		Assert.True(Played("wrong"));
 		Assert.False(Played("step"));
-		Assert.Equal(0, GameScene.State(counter));
+		Assert.Equal(1, GameScene.State(counter));
 		Player.Tap(box);
 		Player.Tap(box);
-		Assert.Equal(2, GameScene.State(counter));
+		Assert.Equal(3, GameScene.State(counter));
 		Assert.Equal(0, GameScene.State(star));
 		Assert.False(Played("ding"));
 		Player.Tap(box);
-		Assert.Equal(2, GameScene.State(counter));
+		Assert.Equal(3, GameScene.State(counter));
 		Assert.Equal(1, GameScene.State(star));
 		Assert.True(Played("ding"));
 	}
@@ -533,9 +533,9 @@ public class GameGraphTests
 			n.endActionOnGO.Add(Show(star));
 			n.stepActionOnGO.Add(GameScene.Act(ActionOnGOType.NEXT_STATE, counter));
 		});
-		Start(wait, star, counter);
+		Start(wait, star);
 		Player.Wait(1.2f);
-		Assert.Equal(2, GameScene.State(counter));
+		Assert.Equal(3, GameScene.State(counter));
 		Assert.Equal(0, GameScene.State(star));
 		Player.Wait(0.5f);
 		Assert.Equal(1, GameScene.State(star));

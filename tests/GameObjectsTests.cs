@@ -469,10 +469,10 @@ public class GameObjectsTests
 		GameScene scene = new GameScene();
 		DalsadexOldManager manager = OldManager();
 		GameObject a = Stated("a", -3, 2, 1), b = Stated("b", 0, 2, 1), cat = Stated("cat", -3, -2, 1), bowl = Stated("bowl", 3, -2, 1);
-		GameObject pig = Stated("pig", -6, 0, 1), mud = Stated("mud", 6, 0, 1);
+		GameObject pig = Stated("pig", -6, 0, 1), mud = Stated("mud", 6, 0, 1), aGlow = Stated("a_glow", -6, 3, 0), bGlow = Stated("b_glow", 6, 3, 0);
 		manager.complexbehaviours = new[] {
 			new DalsadexElementComplex { dragType = DalsadexDragType.CLICK, myStateFrom = 1, myStateTo = 1, source = new[] { a, b }, destation = new GameObject[0],
-				stateTo = new[] { To(new GameObject("src"), DalsadexActionType.SET, 2, Clip("ding")) } },
+				stateTo = new[] { To(new GameObject("src"), DalsadexActionType.SET, 2, Clip("ding")), To(new GameObject("src_glow"), DalsadexActionType.SET, 1) } },
 			new DalsadexElementComplex { dragType = DalsadexDragType.MOVE, myStateFrom = 1, myStateTo = 1, destationStateFrom = 1, destationStateTo = 1,
 				source = new[] { pig }, destation = new[] { mud }, stateTo = new[] { To(mud, DalsadexActionType.ADD, 1) } } };
 		manager.pairbehaviours = new[] {
@@ -488,6 +488,8 @@ public class GameObjectsTests
 		Player.Tap(a);
 		Assert.Equal(2, GameScene.State(a));
 		Assert.Equal(1, GameScene.State(b));
+		Assert.Equal(1, GameScene.State(aGlow));
+		Assert.Equal(0, GameScene.State(bGlow));
 		Assert.Contains("AudioSource Main Camera plays ding", scene.log);
 
 		Vector3 catHome = cat.transform.position;

@@ -320,8 +320,8 @@ public class NodeEditorTests
 	// E7
 	[Theory]
 	[InlineData(typeof(StartNode), 1, "objects")]
-	[InlineData(typeof(EventNode), 3, "srcGameObject", "dstGameObject", "endActionOnGO", "stepActionOnGO", "fakeObjects")]
-	[InlineData(typeof(WaitNode), 1, "endActionOnGO", "stepActionOnGO", "conditionObjects")]
+	[InlineData(typeof(EventNode), 4, "srcGameObject", "dstGameObject", "endActionOnGO", "stepActionOnGO", "fakeObjects")]
+	[InlineData(typeof(WaitNode), 2, "endActionOnGO", "stepActionOnGO", "conditionObjects")]
 	[InlineData(typeof(RandomNode), 1, "randomObjects", "randomPositions")]
 	[InlineData(typeof(MultiPathNode), 1, "parameters")]
 	[InlineData(typeof(JoinPathNode), 1, "afterAction")]
