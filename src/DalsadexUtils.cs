@@ -18,9 +18,9 @@ public abstract class DalsadexUtils
 {
 	public const string NAME_IS_HELP_US = "helpus";
 	public const string NAME_IS_ADS_REMOVED = "isR";
-	public const long IS_ADS_TIME_WAIT = 1728000L;
-	public const long IS_RATEUS_LONG_TIME_WAIT = 604800L;
-	public const long IS_RATEUS_SHORT_TIME_WAIT = 172800L;
+	public const long IS_ADS_TIME_WAIT = 1728000000L;
+	public const long IS_RATEUS_LONG_TIME_WAIT = 604800000L;
+	public const long IS_RATEUS_SHORT_TIME_WAIT = 172800000L;
 
 	/// <summary>
 	/// Finds the game object.

@@ -63,6 +63,7 @@ public class Slides : MonoBehaviour
 
 	void Start()
 	{
+		DalsadexGOHelper.Instance.Clear();
 		this.firstTime = true;
 		this.InitializeEvents();
 		// A levelName shorter than 2 characters counts as unset. The scene name then becomes the

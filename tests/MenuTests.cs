@@ -163,8 +163,7 @@ public class MenuTests : IDisposable
 		string printed = Printed(() => { options.ClickURL(); options.ClickOtherGames(); });
 		Assert.Contains("OpenURL market://details?id=com.example.app", printed);
 		Assert.Contains("OpenURL market://search?q=pub:Example Studio", printed);
-		long due = long.Parse(PlayerPrefs.GetString(DalsadexUtils.NAME_IS_HELP_US));
-		Assert.InRange(due - DateTime.Now.Ticks / 10000, DalsadexUtils.IS_RATEUS_SHORT_TIME_WAIT, DalsadexUtils.IS_RATEUS_LONG_TIME_WAIT);
+		Assert.InRange(Due(DalsadexUtils.NAME_IS_HELP_US).TotalDays, 6.99, 7);
 
 		var buttons = new (Action<Options>, string)[] { (o => o.PlayGame(), "scene_menu"), (o => o.GoToOptions(), "scene_options"),
 			(o => o.GoToRateus(), "scene_rateus"), (o => o.GoToStartGame(), "scene_game_1"), (o => o.ClickBack(), "scene_game_5") };
@@ -521,6 +520,10 @@ public class MenuTests : IDisposable
 		slides.QuitSlide();
 		Player.Frame();
 		Assert.Equal("scene_menu", Active());
+		DalsadexUtils.changeScene("scene_game_3");
+		Player.Frame();
+		Player.Frame();
+		Assert.Equal(TextUtils.Instance.getText("scene_game"), Shown("Description"));
 	}
 
 	[Fact]
@@ -591,9 +594,9 @@ public class MenuTests : IDisposable
 		Assert.Equal(3, log.FindAll(l => l == "RateBox: prompt shown").Count);
 	}
 
-	static long Due(string key)
+	static TimeSpan Due(string key)
 	{
-		return long.Parse(PlayerPrefs.GetString(key)) - DateTime.Now.Ticks / 10000;
+		return TimeSpan.FromMilliseconds(long.Parse(PlayerPrefs.GetString(key)) - DateTime.Now.Ticks / 10000);
 	}
 
 	// M13
@@ -601,9 +604,9 @@ public class MenuTests : IDisposable
 	public void HelpUsAndAdsPromptsFallDueAfterTheirWait()
 	{
 		Assert.True(DalsadexUtils.IsHelpUsRemoved());
-		Assert.InRange(Due("helpus"), DalsadexUtils.IS_RATEUS_SHORT_TIME_WAIT - 1000, DalsadexUtils.IS_RATEUS_SHORT_TIME_WAIT);
+		Assert.InRange(Due("helpus").TotalDays, 1.99, 2);
 		DalsadexUtils.RemoveLongHelpUs();
-		Assert.InRange(Due("helpus"), DalsadexUtils.IS_RATEUS_LONG_TIME_WAIT - 1000, DalsadexUtils.IS_RATEUS_LONG_TIME_WAIT);
+		Assert.InRange(Due("helpus").TotalDays, 6.99, 7);
 		Assert.True(DalsadexUtils.IsHelpUsRemoved());
 		PlayerPrefs.SetString("helpus", (DateTime.Now.Ticks / 10000 - 1).ToString());
 		Assert.False(DalsadexUtils.IsHelpUsRemoved());
@@ -612,7 +615,7 @@ public class MenuTests : IDisposable
 
 		Assert.False(DalsadexUtils.IsAdsRemoved());
 		DalsadexUtils.RemoveAds();
-		Assert.InRange(Due("isR"), DalsadexUtils.IS_ADS_TIME_WAIT - 1000, DalsadexUtils.IS_ADS_TIME_WAIT);
+		Assert.InRange(Due("isR").TotalDays, 19.99, 20);
 		Assert.True(DalsadexUtils.IsAdsRemoved());
 		DalsadexUtils.AddAds();
 		Assert.False(DalsadexUtils.IsAdsRemoved());
