@@ -369,6 +369,12 @@ public class DalsadexManager : MonoBehaviour {
 
 			setEnabled(item.touchedObject, true);
 
+            Animator animator = (Animator)item.touchedObject.GetComponent("Animator");
+            if (animator)
+            {
+                animator.enabled = true;
+            }
+
         }
 
         hashtable.Remove(fingerID);

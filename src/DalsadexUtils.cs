@@ -731,7 +731,7 @@ public abstract class DalsadexUtils
 			tryToFind = tryToFind.Replace("dst", token.secondObject.name);
 
 		int infCycle = 10;
-		while (infCycle > 0)
+		while (token != null && infCycle > 0)
 		{
 			bool repeatSearch = false;
 			foreach (List<KeyValuePair<GameObject, GameObject>> tuple in token.paramList)

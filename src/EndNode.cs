@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The end of a path: after secondsBeforeExit its clip plays and the game leaves the scene, for
-/// changeSceneTo when that scene is loaded, else back to the previous one.
+/// changeSceneTo when that scene is in the build, else back to the previous one.
 /// </summary>
 [Node(false, ID)]
 public class EndNode : DalsadexNode

@@ -35,6 +35,7 @@ public class UpdatePolygonCollider2d : MonoBehaviour
         GetComponent<SkinnedMeshRenderer>().BakeMesh(mesh);
         int[] triangles = mesh.triangles;
         Vector3[] vertices = mesh.vertices;
+        Destroy(mesh);
         Dictionary<string, KeyValuePair<int, int>> dictionary = new Dictionary<string, KeyValuePair<int, int>>();
         for (int index1 = 0; index1 < triangles.Length; index1 += 3)
         {

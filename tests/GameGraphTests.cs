@@ -63,7 +63,7 @@ public class GameGraphTests
 	[Fact]
 	public void SceneStartSetsUpObjectsStatesTokensAndColliders()
 	{
-		GameObject shown = null, hidden = null, box = null, idle = null, dot = null, view = null, option = null, check = null;
+		GameObject shown = null, hidden = null, box = null, idle = null, dot = null, view = null, blank = null, option = null, check = null;
 		scene.Load("scene_game_1", () =>
 		{
 			shown = GameScene.Sprite("shown", 0, 0);
@@ -72,6 +72,8 @@ public class GameGraphTests
 			idle = GameScene.Sprite("idle", -4, 0);
 			dot = GameScene.Sprite("dot", -4, 2);
 			view = GameScene.Sprite("view", 4, 2);
+			blank = new GameObject("blank");
+			blank.AddComponent<SpriteRenderer>();
 			option = GameScene.Sprite("option", 4, -2);
 			check = GameScene.Sprite("checkbox", 4, -2);
 			check.transform.SetParent(option.transform);
@@ -82,7 +84,7 @@ public class GameGraphTests
 		StartNode show = scene.Add<StartNode>(n => { n.type = ActionOnGOType.SHOW; n.objects.Add(shown); });
 		GameScene.Join(show, click);
 		Start(null, hidden);
-		scene.Add<GameObjectViewNode>(n => { n.gameObjects.Add(view); n.texx.Add(new TexturePair(2, GameScene.Texture("view_b"))); });
+		scene.Add<GameObjectViewNode>(n => { n.gameObjects.Add(view); n.gameObjects.Add(blank); n.texx.Add(new TexturePair(2, GameScene.Texture("view_b"))); });
 
 		Player.Frame();
 		Player.Frame();
@@ -248,6 +250,7 @@ public class GameGraphTests
 		scene.Load("scene_game_1", () =>
 		{
 			sponge = GameScene.Sprite("sponge", -3, 0);
+			sponge.AddComponent<Animator>();
 			plate = GameScene.Sprite("plate", 3, 0);
 			dirt = GameScene.Sprite("dirt", 0, 3);
 			star = GameScene.Sprite("star", 0, -3);
@@ -266,6 +269,7 @@ public class GameGraphTests
 		Player.Frame(At(plate, TouchPhase.Moved));
 		Assert.Equal(1, GameScene.State(star));
 		Assert.Equal(new Vector3(-3, 0, 0), sponge.transform.position);
+		Assert.True(sponge.GetComponent<Animator>().enabled);
 	}
 
 	// G5
@@ -725,6 +729,7 @@ public class GameGraphTests
 
 	// G11
 	[Theory]
+	[InlineData(0, false)]
 	[InlineData(1, false)]
 	[InlineData(1, true)]
 	[InlineData(2, false)]
@@ -764,9 +769,11 @@ public class GameGraphTests
 	[Theory]
 	[InlineData("", "scene_menu")]
 	[InlineData("scene_game_1", "scene_game_1")]
+	[InlineData("scene_options", "scene_options")]
 	public void EndPlaysItsClipThenGoesBackOrReloads(string changeSceneTo, string expected)
 	{
 		Player.AddScene("scene_menu", () => new GameObject("menu"));
+		Player.AddScene("scene_options", () => new GameObject("options"));
 		scene.Load("scene_game_1", () => GameScene.Sprite("star", 0, 0));
 		Player.LoadScene("scene_menu");
 		DalsadexUtils.changeScene("scene_game_1");

@@ -565,14 +565,7 @@ namespace IxriTix
             if (Time.time >= endNode.endTime)
             {
                 playSound(token, new SoundActionInEvent(false, false, endNode.audioClip), null, null);
-                bool findScene = false;
-                for (int i = 0; i < SceneManager.sceneCount; i++)
-                {
-                    if (SceneManager.GetSceneAt(i).name == endNode.changeSceneTo)
-                    {
-                        findScene = true;
-                    }
-                }
+                bool findScene = Application.CanStreamedLevelBeLoaded(endNode.changeSceneTo);
                 float clipLength = endNode.audioClip != null ? endNode.audioClip.length : 0;
                 if (!findScene)
                 {
@@ -615,7 +608,7 @@ namespace IxriTix
 
             List<int> rand = DalsadexUtils.randomInt(1, dalsadexParamRandomNode.randMin, dalsadexParamRandomNode.randMax, false);
 
-            List<GameObject> randomGameObjects = null;
+            List<GameObject> randomGameObjects = new List<GameObject>();
 
             if (dalsadexParamRandomNode.randCount == 1)
             {
@@ -1692,7 +1685,7 @@ namespace IxriTix
             }
 
             int n = 10;
-            while (n > 0)
+            while (token != null && n > 0)
             {
                 bool wasChange = false;
                 foreach (List<KeyValuePair<GameObject, GameObject>> toks in token.paramList)
@@ -1792,6 +1785,10 @@ namespace IxriTix
                         {
                             Sprite s1 = go1.GetComponent<SpriteRenderer>().sprite;
                             Sprite s2 = go2.GetComponent<SpriteRenderer>().sprite;
+                            if (s1 == null || s2 == null)
+                            {
+                                continue;
+                            }
                             if (s1.texture.name == s2.texture.name)
                             {
                                 j1++;

@@ -27,6 +27,8 @@ namespace UnityEngine
 		public static void Quit() { quit = true; }
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL " + url); }
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+		/// <summary>Whether the host registered a scene of that name: the scenes in the build.</summary>
+		public static bool CanStreamedLevelBeLoaded(string levelName) { return levelName != null && World.scenes.ContainsKey(levelName); }
 
 		internal static void Log(string message, LogType type)
 		{
@@ -171,12 +173,9 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		public static int sceneCount { get { return 1; } }
-
 		/// <summary>Takes effect at the end of the frame.</summary>
 		public static void LoadScene(string sceneName) { World.pendingScene = sceneName; }
 		public static Scene GetActiveScene() { return new Scene { name = World.sceneName }; }
-		public static Scene GetSceneAt(int index) { return GetActiveScene(); }
 	}
 }
 
