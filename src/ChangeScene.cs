@@ -12,7 +12,7 @@ public class ChangeScene : MonoBehaviour {
 	public int state;
 
 	[SerializeField]
-	public int seconds;
+	public int seconds = 5;
 
 	[SerializeField]
 	public string nameofscene;
@@ -39,7 +39,7 @@ public class ChangeScene : MonoBehaviour {
 			DalsadexState dalsadexState = (DalsadexState)who.GetComponent ("DalsadexState");
 			if (dalsadexState != null && dalsadexState.state == state) {
 			    changed = true;
-				finishTime = Time.time + 5;
+				finishTime = Time.time + seconds;
 
                 if (audioClip != null)
                 {

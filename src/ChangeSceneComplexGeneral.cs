@@ -22,7 +22,7 @@ public class ChangeSceneComplexGeneral :  MonoBehaviour
     public ChangeSceneConditionGeneral[] conditions;
 
     [SerializeField]
-    public int seconds;
+    public int seconds = 5;
 
     [SerializeField]
     public string nameofscene;
@@ -60,7 +60,7 @@ public class ChangeSceneComplexGeneral :  MonoBehaviour
             if (changeSceneTime)
             {
                 changed = true;
-                finishTime = Time.time + 5;
+                finishTime = Time.time + seconds;
 
                 if (audioClip != null)
                 {

@@ -13,7 +13,7 @@ public class Options : MonoBehaviour
     [SerializeField]
     public AudioClip audioClip;
     [SerializeField]
-    public string BackSceneName;
+    public string BackSceneName = "scene_game_5";
     [SerializeField]
     public string[] langname;
     [SerializeField]
@@ -326,7 +326,7 @@ public class Options : MonoBehaviour
     public void ClickBack()
     {
         playSound();        
-        DalsadexUtils.changeScene("scene_game_5");
+        DalsadexUtils.changeScene(BackSceneName);
     }
 
     public void ClickOtherGames()

@@ -74,11 +74,11 @@ public class Slides : MonoBehaviour
 
 		if (null == textObject) {			
 			textObject = DalsadexUtils.FindGameObject("Description");
-			if (null != textObject) {
-				string text = TextUtils.Instance.getText (levelName);
-				currentText = text;
-				textObject.GetComponent<TextMeshProUGUI>().text = text;
-			}
+		}
+		if (null != textObject) {
+			string text = TextUtils.Instance.getText (levelName);
+			currentText = text;
+			textObject.GetComponent<TextMeshProUGUI>().text = text;
 		}
 			
 		sprite = GetComponent<SpriteRenderer>();

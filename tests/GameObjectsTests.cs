@@ -603,13 +603,14 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G19_ChangeSceneFiveSecondsAfterTheStateIsReached()
+	public void G19_ChangeSceneItsSecondsAfterTheStateIsReached()
 	{
 		GameScene scene = ToNextScene();
 		GameObject star = Stated("star", 0, 0, 1);
 		ChangeScene change = new GameObject("change").AddComponent<ChangeScene>();
 		change.who = star;
 		change.state = 2;
+		change.seconds = 3;
 		change.nameofscene = "scene_next";
 		change.audioClip = Clip("yay");
 		Player.Frame();
@@ -617,7 +618,7 @@ public class GameObjectsTests
 		DalsadexState.setState(star, 2);
 		Player.Frame();
 		Assert.Contains("AudioSource Main Camera plays yay", scene.log);
-		Player.Wait(4.9f);
+		Player.Wait(2.9f);
 		Assert.NotEqual("scene_next", Application.loadedLevelName);
 		Player.Wait(0.2f);
 		Assert.Equal("scene_next", Application.loadedLevelName);
@@ -652,9 +653,10 @@ public class GameObjectsTests
 		GameObject a = Stated("a", 0, 0, 5);
 		ChangeSceneComplexGeneral change = new GameObject("change").AddComponent<ChangeSceneComplexGeneral>();
 		change.conditions = new[] { new ChangeSceneConditionGeneral { who = a, acceptableStates = new[] { 1, 5 } } };
+		change.seconds = 7;
 		change.nameofscene = "scene_next";
 		change.audioClip = Clip("yay");
-		Player.Wait(4.9f);
+		Player.Wait(5.1f);
 		Assert.Contains("AudioSource Main Camera plays yay", scene.log);
 		Assert.NotEqual("scene_next", Application.loadedLevelName);
 		Player.KeyUp(KeyCode.Escape);

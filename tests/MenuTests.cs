@@ -166,7 +166,7 @@ public class MenuTests : IDisposable
 		Assert.InRange(Due(DalsadexUtils.NAME_IS_HELP_US).TotalDays, 6.99, 7);
 
 		var buttons = new (Action<Options>, string)[] { (o => o.PlayGame(), "scene_menu"), (o => o.GoToOptions(), "scene_options"),
-			(o => o.GoToRateus(), "scene_rateus"), (o => o.GoToStartGame(), "scene_game_1"), (o => o.ClickBack(), "scene_game_5") };
+			(o => o.GoToRateus(), "scene_rateus"), (o => o.GoToStartGame(), "scene_game_1"), (o => { o.BackSceneName = "scene_rateus"; o.ClickBack(); }, "scene_rateus") };
 		foreach ((Action<Options> press, string scene) in buttons)
 		{
 			press(UnityEngine.Object.FindObjectOfType<Options>());
@@ -455,16 +455,18 @@ public class MenuTests : IDisposable
 		Assert.True(showinfo.active);
 	}
 
-	Slides SlidesScene(string clipOfSlide1)
+	Slides SlidesScene(string clipOfSlide1, bool textObjectAssigned = false)
 	{
 		Slides slides = null;
 		Scene("scene_menu");
 		Scene("scene_game_3", () =>
 		{
-			new GameObject("Description").AddComponent<TextMeshProUGUI>();
+			GameObject description = new GameObject("Description");
+			description.AddComponent<TextMeshProUGUI>();
 			GameObject show = new GameObject("Slide");
 			show.AddComponent<SpriteRenderer>();
 			slides = show.AddComponent<Slides>();
+			if (textObjectAssigned) slides.textObject = description;
 			slides.defaultSprites = new List<Sprite>();
 			slides.defaultSounds = new List<AudioClip>();
 			slides.slides = new List<SlideElement>();
@@ -529,7 +531,8 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void SlideSpeaksFirstWithoutSpeechEngineOrClip()
 	{
-		Slides slides = SlidesScene(null);
+		Slides slides = SlidesScene(null, true);
+		Assert.Equal(TextUtils.Instance.getText("scene_game"), Shown("Description"));
 		Player.Wait(15);
 		CheckTTS.TTS_active = false;
 		while (Slide(slides) != 0) slides.NextSlide();
@@ -539,7 +542,7 @@ public class MenuTests : IDisposable
 		slides.NextSlide();
 		Assert.Equal(new[] { "AudioSource Main Camera plays speech" }, log.FindAll(l => l.Contains(" plays ")));
 		Player.Wait(15);
-		Assert.Single(spoken);
+		Assert.Equal(Shown("Description"), Assert.Single(spoken));
 		Assert.DoesNotContain(log, l => l.Contains(" plays clip"));
 
 		slides.NextSlide();
