@@ -38,7 +38,7 @@ public class DalsadexParamRandomNode : DalsadexNode
     public override Node Create(Vector2 pos)
     {
         DalsadexParamRandomNode node = ScriptableObject.CreateInstance<DalsadexParamRandomNode>();
-        node.rect = new Rect(pos.x, pos.y, 200, NODE_WIDTH);
+        node.rect = new Rect(pos.x, pos.y, NODE_WIDTH, 200);
         node.name = PARAMETER_RANDOM_NAME;
         node.CreateInput("in", "DalsadexNode");
         node.CreateOutput("out", "DalsadexNode");

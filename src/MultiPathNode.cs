@@ -73,7 +73,7 @@ public class MultiPathNode : IxriTix.DalsadexNode
     {
         MultiPathNode newNode = (MultiPathNode)Create(pos);
 
-        newNode.name = "WAIT";
+        newNode.name = "Multi Path";
         newNode.InitBase();
 
         newNode.multitasking = multitasking;

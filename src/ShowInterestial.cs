@@ -18,7 +18,7 @@ public class ShowInterestial : MonoBehaviour
 	{
 		if (!firstTime)
 		{
-			if (System.DateTime.Now.Subtract(lastTime).Minutes >= 10)
+			if (System.DateTime.Now.Subtract(lastTime).TotalMinutes >= 10)
 			{
 				lastTime = System.DateTime.Now;
 			}

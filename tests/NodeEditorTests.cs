@@ -62,7 +62,7 @@ public class NodeEditorTests
 	[InlineData(typeof(JoinPathNode), "Join paths", 8, 1, 100, 140)]
 	[InlineData(typeof(OnePathNode), "One Path", 1, 4, 100, 100)]
 	[InlineData(typeof(GameObjectViewNode), "Change GO View", 0, 0, 355, 190)]
-	[InlineData(typeof(DalsadexParamRandomNode), "PARAMETER_RANDOM", 1, 1, 200, 250)]
+	[InlineData(typeof(DalsadexParamRandomNode), "PARAMETER_RANDOM", 1, 1, 250, 200)]
 	[InlineData(typeof(EndNode), "END", 1, 0, 200, 80)]
 	public void CreateGivesNameRectAndTintedDalsadexKnobs(Type type, string name, int inputs, int outputs, float width, float height)
 	{
