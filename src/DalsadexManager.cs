@@ -266,6 +266,12 @@ public class DalsadexManager : MonoBehaviour {
             
             bool colliderOldState = DalsadexUtils.getCollider2dState(token.touchedObject);
             DalsadexUtils.setCollider2dState(token.touchedObject, false);
+            // As in DTouchUp, the animator runs again before the event, whose actions may stop it.
+            Animator animator = (Animator)token.touchedObject.GetComponent("Animator");
+            if (animator)
+            {
+                animator.enabled = true;
+            }
             if ((token.CurrentNode as EventNode).actionType == DalsadexDragType.MOVE)
             {
 
@@ -314,6 +320,10 @@ public class DalsadexManager : MonoBehaviour {
             if (!removed)
             {
                 token.touchedObject.transform.position = p;
+                if (animator)
+                {
+                    animator.enabled = false;
+                }
             }
             
             DalsadexUtils.setCollider2dState(token.touchedObject, colliderOldState);
@@ -368,12 +378,6 @@ public class DalsadexManager : MonoBehaviour {
             item.touchedObject.GetComponent<Renderer>().material.SetColor("_Color", Color.white);             					
 
 			setEnabled(item.touchedObject, true);
-
-            Animator animator = (Animator)item.touchedObject.GetComponent("Animator");
-            if (animator)
-            {
-                animator.enabled = true;
-            }
 
         }
 

@@ -223,12 +223,13 @@ public class GameGraphTests
 		scene.Load("scene_game_1", () =>
 		{
 			apple = GameScene.Sprite("apple", -3, 0);
+			apple.AddComponent<Animator>();
 			basket = GameScene.Sprite("basket", 3, 0);
 			star = GameScene.Sprite("star", 0, 3);
 			floor = new GameObject("floor");
 			floor.transform.position = new Vector3(0, -3, 0);
 		});
-		Start(Event(DalsadexDragType.DRAG, apple, basket, Show(star)), star);
+		Start(Event(DalsadexDragType.DRAG, apple, basket, Show(star), GameScene.Act(ActionOnGOType.HIDE, apple)), star);
 		Player.Frame();
 		Player.Drag(apple, floor);
 		Assert.Equal(0, GameScene.State(star));
@@ -240,6 +241,7 @@ public class GameGraphTests
 		Player.Frame(At(basket, TouchPhase.Ended));
 		Assert.Equal(1, GameScene.State(star));
 		Assert.Equal(new Vector3(-3, 0, 0), apple.transform.position);
+		Assert.False(apple.GetComponent<Animator>().enabled);
 	}
 
 	// G4
