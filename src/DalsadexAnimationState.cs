@@ -114,7 +114,7 @@ public class DalsadexAnimationState : MonoBehaviour {
 								}
 							}
 						}
-						CircleCollider2D co3 = ((CircleCollider2D) GetComponent<CircleCollider2D>() );
+						CircleCollider2D co3 = GetComponent<CircleCollider2D>();
 						if(co3 != null)
 						{
 							if(dalsadexAnimationStateElement.colidor2d == DalsadexColidorState.NO) {

@@ -98,7 +98,7 @@ public class DalsadexManager : MonoBehaviour {
         GameObject finger = GameObject.Find("palec");
         if (finger != null)
         {
-            ShowHint hint = (ShowHint)finger.GetComponent<ShowHint>();
+            ShowHint hint = finger.GetComponent<ShowHint>();
             if (hint != null)
             {
                 hint.SetState(ShowHintState.WAIT_FOR_HINT);

@@ -61,15 +61,15 @@ public class DalsadexRandomIcon : MonoBehaviour
 		}
 	}
 
-	static void setScene(string icon_pair)
+	static void setScene(string sceneName)
 	{
 		if (DalsadexUtils.IsHelpUsRemoved())
 		{
-			DalsadexUtils.changeScene(icon_pair);
+			DalsadexUtils.changeScene(sceneName);
 		}
 		else
 		{
-			DalsadexIcon.nextScene = icon_pair;
+			DalsadexIcon.nextScene = sceneName;
 			DalsadexUtils.changeScene("scene_helpus");
 		}
 	}

@@ -7,10 +7,6 @@ namespace Crosstales.RTVoice.Demo.Util
         /// <summary>Gameobject which will be activated or deactivated.</summary>
         public GameObject[] Objects;
 
-        public NativeDisabler()
-        {
-        }
-
         /// <summary>
         /// Re-applied every frame, so the objects follow GUISpeech.isNative and are shown only
         /// while speech is not native.
