@@ -105,24 +105,21 @@ namespace IxriTix
                     }
                     if (endNode != null)
                     {
-                        bool u = StepUpdateForEnd(token);
-                        if (u)
+                        if (StepUpdateForEnd(token))
                         {
                             tokenListToRemove.Add(token);
                         }
                     }
                     if (waitNode != null)
                     {
-                        bool u = StepUpdateForWait(token);
-                        if (u)
+                        if (StepUpdateForWait(token))
                         {
                             tokenListToRemove.Add(token);
                         }
                     }
                     if (randomNode != null)
                     {
-                        bool u = StepUpdateForRandom(token);
-                        if (u)
+                        if (StepUpdateForRandom(token))
                         {
                             tokenListToRemove.Add(token);
                         }
@@ -499,8 +496,8 @@ namespace IxriTix
             List<DalsadexAnimationStateElement> frames = new List<DalsadexAnimationStateElement>();
             DalsadexAnimationStateElement show = new DalsadexAnimationStateElement();
             show.colidor2d = DalsadexColidorState.NOT_CHANGE;
-            show.myStateFrom = 1;
-            show.myStateTo = 1;
+            show.myStateFrom = SHOW_STATE;
+            show.myStateTo = SHOW_STATE;
             show.scale = 0;
             show.waitTime = 0;
             SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
@@ -513,8 +510,8 @@ namespace IxriTix
 
             DalsadexAnimationStateElement hide = new DalsadexAnimationStateElement();
             hide.colidor2d = DalsadexColidorState.NOT_CHANGE;
-            hide.myStateFrom = 0;
-            hide.myStateTo = 0;
+            hide.myStateFrom = HIDE_STATE;
+            hide.myStateTo = HIDE_STATE;
             hide.scale = 0;
             hide.waitTime = 0;
             sr = go.GetComponent<SpriteRenderer>();
@@ -650,14 +647,14 @@ namespace IxriTix
                 }
             }
 
-            IntParameterOperation columnOp = new IntParameterOperation();
-            columnOp.name = dalsadexParamRandomNode.setDalsadexParamName;
-            columnOp.type = IntParameterOperationType.SET;
-            columnOp.value = rand[0];
+            IntParameterOperation setOp = new IntParameterOperation();
+            setOp.name = dalsadexParamRandomNode.setDalsadexParamName;
+            setOp.type = IntParameterOperationType.SET;
+            setOp.value = rand[0];
             foreach (GameObject go in dalsadexParamRandomNode.setDalsadexParameterGO)
             {
-                columnOp.operationObject = go;
-                DalsadexParameter.PerformOperation(columnOp, go);
+                setOp.operationObject = go;
+                DalsadexParameter.PerformOperation(setOp, go);
             }
 
             return StepBranchToken(token, dalsadexParamRandomNode);
@@ -1004,22 +1001,22 @@ namespace IxriTix
                         ListTokens.RemoveAt(rand);
                     }
                     bool firstNeighbor = true;
-                    foreach (Token toks in toksForRemove)
+                    foreach (Token chosenToken in toksForRemove)
                     {
                         if (!firstNeighbor)
                         {
-                            toks.tokenState = TokenState.SLEEP;
+                            chosenToken.tokenState = TokenState.SLEEP;
                         }
                         else
                         {
                             firstNeighbor = false;
                         }
-                        Token.tokenList.Add(toks);
+                        Token.tokenList.Add(chosenToken);
                     }
                 }
                 else
                 {
-                    List<Token> tok = new List<Token>();
+                    List<Token> chosenTokens = new List<Token>();
                     int n = 0;
                     if (multiPathNode.numberOfPaths <= 0)
                     {
@@ -1032,22 +1029,21 @@ namespace IxriTix
                     for (int i = 0; i < n; i++)
                     {
                         int rand = this.rnd.Next(0, ListTokens.Count);
-                        tok.Add(ListTokens[rand]);
+                        chosenTokens.Add(ListTokens[rand]);
                         ListTokens.RemoveAt(rand);
                     }
-                    foreach (Token toks in tok)
+                    foreach (Token chosenToken in chosenTokens)
                     {
-                        Token.tokenList.Add(toks);
+                        Token.tokenList.Add(chosenToken);
                     }
                 }
                 return true;
             }
-            DalsadexNode gameNode = dalsadexNode;
-            if (gameNode == null)
+            if (dalsadexNode == null)
             {
                 return true;
             }
-            List<Node> nextNodes = GetOuputNodes(gameNode);
+            List<Node> nextNodes = GetOuputNodes(dalsadexNode);
             if (nextNodes.Count > 1)
             {
                 int id = 1;
@@ -1688,9 +1684,9 @@ namespace IxriTix
             while (token != null && n > 0)
             {
                 bool wasChange = false;
-                foreach (List<KeyValuePair<GameObject, GameObject>> toks in token.paramList)
+                foreach (List<KeyValuePair<GameObject, GameObject>> tuple in token.paramList)
                 {
-                    foreach (KeyValuePair<GameObject, GameObject> templateNames in toks)
+                    foreach (KeyValuePair<GameObject, GameObject> templateNames in tuple)
                     {
                         string temp = objectName.Replace(templateNames.Key.name, templateNames.Value.name);
                         if (temp != objectName)
@@ -1779,8 +1775,8 @@ namespace IxriTix
                     AddNeededScripts(gameObjectViewNode.gameObjects);
                     foreach (GameObject go1 in gameObjectViewNode.gameObjects)
                     {
-                        int i1 = 0;
-                        int j1 = 0;
+                        int sameTextureCount = 0;
+                        int sameTextureNameCount = 0;
                         foreach (GameObject go2 in gameObjectViewNode.gameObjects)
                         {
                             Sprite s1 = go1.GetComponent<SpriteRenderer>().sprite;
@@ -1791,23 +1787,23 @@ namespace IxriTix
                             }
                             if (s1.texture.name == s2.texture.name)
                             {
-                                j1++;
+                                sameTextureNameCount++;
                             }
                             if (s1.texture == s2.texture)
                             {
-                                i1++;
+                                sameTextureCount++;
                             }
 
                         }
-                        if (i1 > 1)
+                        if (sameTextureCount > 1)
                         {
                             Debug.Log(go1.name + "   IS DUPLICATED!!!!!!!!!!!!!!!!!!!!!!!!");
                         }
-                        if (j1 > 1)
+                        if (sameTextureNameCount > 1)
                         {
                             Debug.Log(go1.name + "  NAME IS DUPLICATED!!!!!!!!!!!!!!!!!");
                         }
-                        if (i1 != j1)
+                        if (sameTextureCount != sameTextureNameCount)
                         {
                             Debug.Log("COUNTS ARE DIFFERENTS!!!!!!!!!!!!!!!!!");
                         }
