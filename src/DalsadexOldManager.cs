@@ -18,9 +18,9 @@ public class DalsadexOldManager : MonoBehaviour {
 	private Hashtable hashtable = new Hashtable();
 
 	private void ClearHints() {
-		var gameObject = GameObject.Find("palec");
-		if (gameObject != null) {
-			var hint = gameObject.GetComponent<ShowHint>();
+		var finger = GameObject.Find("palec");
+		if (finger != null) {
+			var hint = finger.GetComponent<ShowHint>();
 			if (hint != null) {
 				hint.SetState(ShowHintState.WAIT_FOR_HINT);
 			}
@@ -613,9 +613,9 @@ public class DalsadexOldManager : MonoBehaviour {
 		}
 		
 		Ray ray = Camera.main.ScreenPointToRay(position);
-		var ray1 = new Vector2(ray.origin.x - 0.3f, ray.origin.y - 0.3f);
-		var ray2 = new Vector2(ray.origin.x + 0.3f, ray.origin.y + 0.3f);
-		return Physics2D.Linecast(ray1, ray2, touchInputMask);
+		var start = new Vector2(ray.origin.x - 0.3f, ray.origin.y - 0.3f);
+		var end = new Vector2(ray.origin.x + 0.3f, ray.origin.y + 0.3f);
+		return Physics2D.Linecast(start, end, touchInputMask);
 	}
 
 	private void setEnabled(GameObject obj, bool value) {

@@ -35,8 +35,8 @@ public class DalsadexSequence : MonoBehaviour
 
         if (lineElements.Count > 0 && nextActiveElement != null)
         {
-            GameObject lineElement = (GameObject)(lineElements[lineElements.Count - 1]);
-            LineRenderer lr = (LineRenderer)lineElement.GetComponent("LineRenderer");
+            GameObject lastLine = (GameObject)(lineElements[lineElements.Count - 1]);
+            LineRenderer lr = (LineRenderer)lastLine.GetComponent("LineRenderer");
 
             lr.SetPosition(1, new Vector3(nextActiveElement.transform.position.x, nextActiveElement.transform.position.y, -1));
         }
@@ -165,10 +165,10 @@ public class DalsadexSequence : MonoBehaviour
 
     protected void DTouchStart(Vector2 position, int fingerID)
     {
-        RaycastHit2D rh2d = hitObject(position);
-        if ((bool)rh2d){
-            if (rh2d.transform != null && rh2d.transform.gameObject != null){
-                GameObject colider = rh2d.collider.gameObject;
+        RaycastHit2D hit = hitObject(position);
+        if (hit){
+            if (hit.transform != null && hit.transform.gameObject != null){
+                GameObject colider = hit.collider.gameObject;
                 print(colider.name);
 
                 if (colider == nextActiveElement){
@@ -196,7 +196,7 @@ public class DalsadexSequence : MonoBehaviour
         {
             return;
         }
-        DalsadexTouched dalsadexTouched = (DalsadexTouched)hashtable[(object)fingerID];
+        DalsadexTouched dalsadexTouched = (DalsadexTouched)hashtable[fingerID];
 
         if (dalsadexTouched == null) {
             return;
@@ -204,16 +204,16 @@ public class DalsadexSequence : MonoBehaviour
 
 	
 		if (lineElements.Count > 0) {
-            GameObject lineElement = (GameObject)(lineElements[lineElements.Count - 1]);
-            LineRenderer lr = (LineRenderer)lineElement.GetComponent("LineRenderer");
+            GameObject lastLine = (GameObject)(lineElements[lineElements.Count - 1]);
+            LineRenderer lr = (LineRenderer)lastLine.GetComponent("LineRenderer");
             Ray ray = Camera.main.ScreenPointToRay(position);
             lr.SetPosition(1, new Vector3(ray.origin.x, ray.origin.y, -1));
 		}
 
-        RaycastHit2D rh2d = hitObject(position);
-        if ((bool)rh2d){
-            if (rh2d.transform != null && rh2d.transform.gameObject != null){
-                GameObject colider = rh2d.collider.gameObject;
+        RaycastHit2D hit = hitObject(position);
+        if (hit){
+            if (hit.transform != null && hit.transform.gameObject != null){
+                GameObject colider = hit.collider.gameObject;
 
                 if (colider == nextActiveElement){
 
@@ -233,7 +233,7 @@ public class DalsadexSequence : MonoBehaviour
             return;
         }
 
-        DalsadexTouched dalsadexTouched = (DalsadexTouched)hashtable[(object)fingerID];
+        DalsadexTouched dalsadexTouched = (DalsadexTouched)hashtable[fingerID];
 
         if (dalsadexTouched == null) {
             return;

@@ -107,11 +107,11 @@ public abstract class DalsadexUtils
 	public static GameObject FindChild(string pRoot, string pName)
 	{
 		Transform parent = GameObject.Find(pRoot).GetComponent<Transform>();
-		foreach (Transform go in parent)
+		foreach (Transform childTransform in parent)
 		{
-			if (go.gameObject.name == pName)
+			if (childTransform.gameObject.name == pName)
 			{
-				return go.gameObject;
+				return childTransform.gameObject;
 			}
 		}
 		return null;

@@ -33,8 +33,7 @@ namespace IxriTix
         
         private static AudioClip findClip(string language, string clipName)
         {
-            AudioClip audioClip = Resources.Load("Translations/" + language + "/" + clipName, typeof(AudioClip)) as AudioClip;
-            return audioClip;
+            return Resources.Load("Translations/" + language + "/" + clipName, typeof(AudioClip)) as AudioClip;
         }
 
         public static void playSound(GameObject gameobject)
@@ -50,9 +49,9 @@ namespace IxriTix
             }
 
             System.Random r = new System.Random();
-            int sound = r.Next(0, soundObject.sounds.Count);
+            int soundIndex = r.Next(0, soundObject.sounds.Count);
             
-            AudioClip audioClip = soundObject.sounds[sound];
+            AudioClip audioClip = soundObject.sounds[soundIndex];
             DalsadexUtils.playSound(audioClip);
         }
     }
