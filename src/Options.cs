@@ -317,10 +317,9 @@ public class Options : MonoBehaviour
     /// </summary>
     public static int GetLevel()
     {
-        int num = 0;
-        num = PlayerPrefs.GetInt("level", 1);
-        Debug.Log("getLevel: " + num);
-        return num;
+        int level = PlayerPrefs.GetInt("level", 1);
+        Debug.Log("getLevel: " + level);
+        return level;
     }
 
     public void ClickBack()

@@ -83,15 +83,15 @@ public class ShowHint : MonoBehaviour
 				if (settings == null) {
 					list.Add (element);
 				} else {
-					bool current = false;
+					bool excluded = false;
 					int state = DalsadexUtils.getState (element.source);
 					foreach (int disabledState in settings.notHintStates) {
 						if (disabledState == state) {
-							current = true;
+							excluded = true;
 							break;
 						}
 					}
-					if (!current) {
+					if (!excluded) {
 						list.Add (element);
 					}
 				}

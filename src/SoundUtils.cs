@@ -36,9 +36,8 @@ public class SoundUtils
 		Voice resultVoice = Speaker.VoiceForCulture (lanugageCode, 0);
 		// Speaks through the Main Camera's AudioSource with the first voice for the culture. The
 		// returned Guid identifies the utterance in completion events.
-		System.Guid uID = Speaker.Speak(textToSpeach, audio, 
+		return Speaker.Speak(textToSpeach, audio, 
 			Speaker.VoiceForCulture(lanugageCode, 0));
-		return uID;
 	}
 
 	public System.Guid SpeachText(string textToSpeach)

@@ -80,12 +80,12 @@ public class TextUtils
     /// </summary>
     public string getFoundedKey(string key)
     {
-        string lockKey = key;
-        while (lockKey != null && lockKey.Length > 1 && !translations.ContainsKey(lockKey))
+        string foundKey = key;
+        while (foundKey != null && foundKey.Length > 1 && !translations.ContainsKey(foundKey))
         {
-            lockKey = lockKey.Substring(0, lockKey.Length - 1);
+            foundKey = foundKey.Substring(0, foundKey.Length - 1);
         }
-        return lockKey;
+        return foundKey;
     }
 
     /// <summary>
@@ -94,10 +94,10 @@ public class TextUtils
     public string getText(string key)
     {
         string text = string.Empty;
-        string lockKey = getFoundedKey(key);
-        if (translations.ContainsKey(lockKey))
+        string foundKey = getFoundedKey(key);
+        if (translations.ContainsKey(foundKey))
         {
-            translations.TryGetValue(lockKey, out text);
+            translations.TryGetValue(foundKey, out text);
         }
         else
         {
@@ -132,14 +132,14 @@ public class TextLanguage : MonoBehaviour
  {
 
     float finishTime;
-    GameObject ga;
+    GameObject complexTextObject;
 
     void showGui()
     {
         Debug.Log("TextLanguage: showGui()");
-        if (ga != null)
+        if (complexTextObject != null)
         {
-            ga.SetActive(true);
+            complexTextObject.SetActive(true);
         }
 
         TextMeshProUGUI gui = GetComponent<TextMeshProUGUI>();
@@ -170,10 +170,10 @@ public class TextLanguage : MonoBehaviour
 
     public void initGui()
     {
-        ga = DalsadexUtils.GO("InfoAboutScene(Clone)");
-        if (ga == null)
+        complexTextObject = DalsadexUtils.GO("InfoAboutScene(Clone)");
+        if (complexTextObject == null)
         {
-            ga = DalsadexUtils.GO("InfoAboutSceneHi(Clone)");
+            complexTextObject = DalsadexUtils.GO("InfoAboutSceneHi(Clone)");
         }
         showGui();
     }
@@ -191,7 +191,7 @@ public class TextLanguage : MonoBehaviour
     void HideBiale()
     {
         Camera.main.GetComponent<AudioSource>().Stop();
-        if (ga != null)
+        if (complexTextObject != null)
         {
             AboutSceneInfo.SetShowState(false);
             showinfo.hideInfo();

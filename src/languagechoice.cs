@@ -80,12 +80,12 @@ public class languagechoice : MonoBehaviour
 
 	void changeLanguage () {
 		DalsadexUtils.playSound (sound);
-		int num = PlayerPrefs.GetInt ("lang");
+		int lang = PlayerPrefs.GetInt ("lang");
 		// Cycles round: with 3 languages, 2 becomes 0.
-		int newNum = (num + 1) % langsprite.Length;
+		int newLang = (lang + 1) % langsprite.Length;
 
-		PlayerPrefs.SetInt ("lang", newNum);
-		PlayerPrefs.SetString("langname", langname [newNum]);
+		PlayerPrefs.SetInt ("lang", newLang);
+		PlayerPrefs.SetString("langname", langname [newLang]);
 		PlayerPrefs.Save ();
 
 		// Texts are reloaded before the options panel and the label are redrawn in the new
@@ -105,12 +105,12 @@ public class languagechoice : MonoBehaviour
 	}
 
 	void UpdateLanguageShortcutText() {
-		int num = PlayerPrefs.GetInt ("lang");
-		Debug.Log ("UpdateLanguageText()  langid: " + num);
-		PlayerPrefs.SetString("langname", langname [num]);
+		int lang = PlayerPrefs.GetInt ("lang");
+		Debug.Log ("UpdateLanguageText()  langid: " + lang);
+		PlayerPrefs.SetString("langname", langname [lang]);
 		PlayerPrefs.Save ();
 		GameObject go = GameObject.Find("Text_language");
 		if (go != null)
-			GameObject.Find ("Text_language").GetComponent<TMPro.TextMeshProUGUI> ().text = langname [num].ToString ();
+			GameObject.Find ("Text_language").GetComponent<TMPro.TextMeshProUGUI> ().text = langname [lang].ToString ();
 	}
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class showinfo : MonoBehaviour {
 	private GameObject g_info;
-	private GameObject g;
+	private GameObject sceneText;
 	private GameObject g_option;
 	/// <summary>
 	/// Static flag shared by all instances; hideInfo clears it.
@@ -11,7 +11,7 @@ public class showinfo : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// GameObject.Find does not see inactive objects, so these must be active when Start runs.
-		g = GameObject.Find ("SceneText");
+		sceneText = GameObject.Find ("SceneText");
 		g_info = GameObject.Find ("InfoAboutScene(Clone)");
 		if (null == g_info) {
 			g_info = GameObject.Find ("InfoAboutSceneHi(Clone)");
@@ -28,8 +28,8 @@ public class showinfo : MonoBehaviour {
 	{
 		g_info.SetActive (true);
 		g_option.SetActive (true);
-		g.SetActive (true);
-		TextLanguage tl = (TextLanguage)g.GetComponent ("TextLanguage");
+		sceneText.SetActive (true);
+		TextLanguage tl = (TextLanguage)sceneText.GetComponent ("TextLanguage");
 		tl.initGui ();
 		active = true;
 		SpeachText ();
@@ -37,13 +37,13 @@ public class showinfo : MonoBehaviour {
 		
 	public void OnTouchExit() {
 		// Only reacts when SceneText was found at Start.
-		if (null != g) {
+		if (null != sceneText) {
 			ShowTextInfo ();
 		} 
 	}
 
 	public void OnMouseDown() {
-		if (null != g) {
+		if (null != sceneText) {
 			ShowTextInfo ();
 		} 
 	}
@@ -55,11 +55,11 @@ public class showinfo : MonoBehaviour {
 
 	private void SpeachText()
 	{
-		if (null == g) {
+		if (null == sceneText) {
 			return;
 		}
-		g = GameObject.Find ("SceneText");
-		TMPro.TextMeshProUGUI tg = g.GetComponent<TMPro.TextMeshProUGUI> ();
+		sceneText = GameObject.Find ("SceneText");
+		TMPro.TextMeshProUGUI tg = sceneText.GetComponent<TMPro.TextMeshProUGUI> ();
 		if (null == tg) {
 			return;
 		}
