@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game scene's jobs G1-G12 (JOBS.md): a scene graph run by DalsadexManager and KGAlgorithm,
+/// The game scene's jobs: a scene graph run by DalsadexManager and KGAlgorithm,
 /// driven by the stand-ins' Player, then the rules and branches those jobs rest on.
 /// </summary>
 public class GameGraphTests
@@ -59,7 +59,7 @@ public class GameGraphTests
 		return Token.tokenList.Where(t => t.CurrentNode == node).ToList();
 	}
 
-	// G1
+	// Scene start
 	[Fact]
 	public void SceneStartSetsUpObjectsStatesTokensAndColliders()
 	{
@@ -151,7 +151,7 @@ public class GameGraphTests
 		Assert.Equal(1, GameScene.State(star));
 	}
 
-	// G2
+	// Tap
 	[Fact]
 	public void TapOnASourceRunsTheEndActionsAndSoundAndMovesOn()
 	{
@@ -215,7 +215,7 @@ public class GameGraphTests
 		Assert.True(Played("ding"));
 	}
 
-	// G3
+	// Drag and drop
 	[Fact]
 	public void DragAndDropOnADestinationRunsTheEndActionsAndElsewhereNothing()
 	{
@@ -244,7 +244,7 @@ public class GameGraphTests
 		Assert.False(apple.GetComponent<Animator>().enabled);
 	}
 
-	// G4
+	// Move
 	[Fact]
 	public void MovingASourceOverADestinationRunsStepThenEndActions()
 	{
@@ -274,7 +274,7 @@ public class GameGraphTests
 		Assert.True(sponge.GetComponent<Animator>().enabled);
 	}
 
-	// G5
+	// Match
 	[Fact]
 	public void MatchRunsOkActionsForTheMatchingSourceAndErrorActionsForAnother()
 	{
@@ -332,7 +332,7 @@ public class GameGraphTests
 		Assert.Equal(1, GameScene.State(ok));
 	}
 
-	// G6
+	// Connect the dots
 	EventNode Dots(GameObject pen, GameObject line, GameObject[] dots, bool circle)
 	{
 		EventNode round = scene.Add<EventNode>(n =>
@@ -412,7 +412,7 @@ public class GameGraphTests
 		Assert.Equal(new Vector3(0, 0, 0), pen.transform.position);
 	}
 
-	// G7
+	// Checkbox
 	GameObject Option(string name, float x)
 	{
 		GameObject option = GameScene.Sprite(name, x, 0);
@@ -457,7 +457,7 @@ public class GameGraphTests
 		Assert.Equal(1, GameScene.State(star));
 	}
 
-	// G8
+	// Wait
 	[Fact]
 	public void WaitMovesOnAfterItsStepTimeAndKeepsItsCollidersTouchable()
 	{
@@ -547,7 +547,7 @@ public class GameGraphTests
 		Assert.Equal(1, GameScene.State(star));
 	}
 
-	// G9
+	// Random
 	[Fact]
 	public void RandomGivesEachObjectAnotherTextureAndSwapsPlaces()
 	{
@@ -592,7 +592,7 @@ public class GameGraphTests
 		Assert.Equal(0, GameScene.State(a));
 	}
 
-	// G10
+	// Paths
 	MultiPathNode Paths(JoinPathNode join, params EventNode[] paths)
 	{
 		MultiPathNode multi = scene.Add<MultiPathNode>();
@@ -729,7 +729,7 @@ public class GameGraphTests
 		Assert.Equal(1, GameScene.State(catStar));
 	}
 
-	// G11
+	// Parameter random
 	[Theory]
 	[InlineData(0, false)]
 	[InlineData(1, false)]
@@ -767,7 +767,7 @@ public class GameGraphTests
 		Assert.Empty(Token.tokenList);
 	}
 
-	// G12
+	// End
 	[Theory]
 	[InlineData("", "scene_menu")]
 	[InlineData("scene_game_1", "scene_game_1")]

@@ -6,7 +6,7 @@ using Xunit;
 using static ActionOnGOType;
 
 /// <summary>
-/// JOBS.md G13-G23: actions on objects, state sprites, int parameters, the hint finger, the old
+/// Actions on objects, state sprites, int parameters, the hint finger, the old
 /// manager, the sequence, scene changes, paths, polygons, decals and object sounds.
 /// </summary>
 public class GameObjectsTests
@@ -48,7 +48,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G13_TapRunsEveryKindOfAction()
+	public void TapRunsEveryKindOfAction()
 	{
 		GameScene scene = new GameScene();
 		Dictionary<string, GameObject> o = null;
@@ -113,7 +113,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G13_WithChildrenReachesEveryChildAndActivateFindsTheDeactivated()
+	public void WithChildrenReachesEveryChildAndActivateFindsTheDeactivated()
 	{
 		GameScene scene = new GameScene();
 		Dictionary<string, GameObject> o = null;
@@ -148,7 +148,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G13_SrcDstAndPathParametersInNamesResolve()
+	public void SrcDstAndPathParametersInNamesResolve()
 	{
 		GameScene scene = new GameScene();
 		Dictionary<string, GameObject> o = null;
@@ -192,7 +192,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G14_StateShowsItsFrameSpriteAndScale()
+	public void StateShowsItsFrameSpriteAndScale()
 	{
 		new GameScene();
 		GameObject lamp = GameScene.Sprite("lamp", 0, 0), other = GameScene.Sprite("other", 3, 0);
@@ -227,7 +227,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G14_ColliderRulesAndWaitTimeOfFrames()
+	public void ColliderRulesAndWaitTimeOfFrames()
 	{
 		new GameScene();
 		GameObject lamp = GameScene.Sprite("lamp", 0, 0);
@@ -258,7 +258,7 @@ public class GameObjectsTests
 	[InlineData(IntParameterOperationType.SUBTRACT, 2, true)]
 	[InlineData(IntParameterOperationType.SET, 3, true)]
 	[InlineData((IntParameterOperationType)0, 5, false)]
-	public void G15_OperationOnThisChangesTheCalledObjectsInt(IntParameterOperationType type, int expected, bool result)
+	public void OperationOnThisChangesTheCalledObjectsInt(IntParameterOperationType type, int expected, bool result)
 	{
 		new GameScene();
 		GameObject counter = GameScene.Sprite("counter", 0, 0);
@@ -270,7 +270,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G15_UnknownNameOrMissingParameterGivesFalse()
+	public void UnknownNameOrMissingParameterGivesFalse()
 	{
 		new GameScene();
 		GameObject counter = GameScene.Sprite("counter", 0, 0), other = GameScene.Sprite("other", 2, 0), plain = GameScene.Sprite("plain", 4, 0);
@@ -300,7 +300,7 @@ public class GameObjectsTests
 	[InlineData(IntParameterConditionType.LESS_THAN_OTHER_OBJECT, 9, false)]
 	[InlineData(IntParameterConditionType.GREATER_OR_EQUAL_THAN_OTHER_OBJECT, 9, true)]
 	[InlineData(IntParameterConditionType.LESS_OR_EQUAL_THAN_OTHER_OBJECT, 9, false)]
-	public void G15_ConditionComparesWithConstantOrOtherObject(IntParameterConditionType type, int value, bool expected)
+	public void ConditionComparesWithConstantOrOtherObject(IntParameterConditionType type, int value, bool expected)
 	{
 		new GameScene();
 		GameObject counter = GameScene.Sprite("counter", 0, 0), other = GameScene.Sprite("other", 2, 0);
@@ -330,7 +330,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G16_FingerPressesAClickSourceAfterTheWaitAndTouchesRestartIt()
+	public void FingerPressesAClickSourceAfterTheWaitAndTouchesRestartIt()
 	{
 		GameScene scene = new GameScene();
 		GameObject box = null, blank = null;
@@ -366,7 +366,7 @@ public class GameObjectsTests
 	[Theory]
 	[InlineData(DalsadexDragType.DRAG, ShowHintState.END_WAITING, 0)]
 	[InlineData(DalsadexDragType.MOVE, ShowHintState.SHAKE_FINGER, 1)]
-	public void G16_FingerMovesFromSourceToDestination(DalsadexDragType type, ShowHintState end, int shake)
+	public void FingerMovesFromSourceToDestination(DalsadexDragType type, ShowHintState end, int shake)
 	{
 		GameScene scene = QuietScene();
 		GameObject cat = null, bowl = null;
@@ -389,7 +389,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G16_FingerClosesACircleAtTheFirstDot()
+	public void FingerClosesACircleAtTheFirstDot()
 	{
 		GameScene scene = QuietScene();
 		GameObject pen = null;
@@ -416,7 +416,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G16_RegisteredBehaviourIsHintedUnlessItsStateIsExcluded()
+	public void RegisteredBehaviourIsHintedUnlessItsStateIsExcluded()
 	{
 		GameScene scene = QuietScene();
 		GameObject lamp = null;
@@ -464,7 +464,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G17_OldManagerUnpacksBehavioursAndRunsTapsDropsAndMoves()
+	public void OldManagerUnpacksBehavioursAndRunsTapsDropsAndMoves()
 	{
 		GameScene scene = new GameScene();
 		DalsadexOldManager manager = OldManager();
@@ -506,7 +506,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G17_OldManagerStateRangesAndActionTypes()
+	public void OldManagerStateRangesAndActionTypes()
 	{
 		new GameScene();
 		DalsadexOldManager manager = OldManager();
@@ -526,7 +526,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G17_ActionUtilsRegistersToggleAndDragOnTheManager()
+	public void ActionUtilsRegistersToggleAndDragOnTheManager()
 	{
 		GameScene scene = QuietScene();
 		GameObject lamp = null, cat = null, bowl = null;
@@ -559,7 +559,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G18_SequenceInOrderDrawsLinesAndFinishesAndAnEarlyLiftStartsOver()
+	public void SequenceInOrderDrawsLinesAndFinishesAndAnEarlyLiftStartsOver()
 	{
 		new GameScene();
 		MainCamera();
@@ -603,7 +603,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G19_ChangeSceneItsSecondsAfterTheStateIsReached()
+	public void ChangeSceneItsSecondsAfterTheStateIsReached()
 	{
 		GameScene scene = ToNextScene();
 		GameObject star = Stated("star", 0, 0, 1);
@@ -625,7 +625,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G19_ChangeSceneComplexWaitsForEveryConditionAndPlaysItsClipBefore()
+	public void ChangeSceneComplexWaitsForEveryConditionAndPlaysItsClipBefore()
 	{
 		GameScene scene = ToNextScene();
 		GameObject a = Stated("a", 0, 0, 2), b = Stated("b", 2, 0, 7);
@@ -647,7 +647,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G19_ChangeSceneComplexGeneralTakesAnyAcceptableStateAndEscapeLoadsAtOnce()
+	public void ChangeSceneComplexGeneralTakesAnyAcceptableStateAndEscapeLoadsAtOnce()
 	{
 		GameScene scene = ToNextScene();
 		GameObject a = Stated("a", 0, 0, 5);
@@ -675,7 +675,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G20_AnimationStartAndStopOfFollowPathStartAndStopTheWalk()
+	public void AnimationStartAndStopOfFollowPathStartAndStopTheWalk()
 	{
 		GameScene scene = QuietScene();
 		GameObject box = null, walker = null;
@@ -706,7 +706,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G20_ListedObjectStopsTheWalkAndItsOperationsRunOnce()
+	public void ListedObjectStopsTheWalkAndItsOperationsRunOnce()
 	{
 		new GameScene();
 		Dictionary<string, GameObject> o = Grid("walker", "bush", "wall");
@@ -744,7 +744,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G21_PolygonTakesTheMeshOutlinesAtStartAndEveryMinTimeUpdate()
+	public void PolygonTakesTheMeshOutlinesAtStartAndEveryMinTimeUpdate()
 	{
 		new GameScene();
 		MainCamera();
@@ -766,7 +766,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G22_DecalsWithAnEmptyTagAreCountedUntilTheLastLeaves()
+	public void DecalsWithAnEmptyTagAreCountedUntilTheLastLeaves()
 	{
 		new GameScene();
 		GameObject car = new GameObject("car");
@@ -796,7 +796,7 @@ public class GameObjectsTests
 	}
 
 	[Fact]
-	public void G23_ObjectSoundsAreTranslatedAndNamedSoundsLookedUp()
+	public void ObjectSoundsAreTranslatedAndNamedSoundsLookedUp()
 	{
 		GameScene scene = new GameScene();
 		MainCamera();

@@ -10,7 +10,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Builds a game scene as JOBS.md lays it out: the Main Camera with its DalsadexManager and a
+/// Builds a game scene as the scripts expect it: the Main Camera with its DalsadexManager and a
 /// NodeCanvas, the prefabs the manager loads, and sprite objects.
 /// </summary>
 public class GameScene

@@ -14,7 +14,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The menus and other screens (JOBS.md M1-M15): each scene is a Main Camera with an AudioSource
+/// The menus and other screens: each scene is a Main Camera with an AudioSource
 /// plus the screen's objects, run by Player.
 /// </summary>
 public class MenuTests : IDisposable
@@ -128,7 +128,7 @@ public class MenuTests : IDisposable
 		return options;
 	}
 
-	// M1
+	// Options texts
 	[Fact]
 	public void OptionsStartDefaultsToEnglishAndShowsEveryText()
 	{
@@ -145,7 +145,7 @@ public class MenuTests : IDisposable
 		Assert.Equal("Help us", Shown("RateusText"));
 	}
 
-	// M2
+	// Options buttons
 	[Fact]
 	public void OptionsButtonsCycleLoadQuitAndOpenTheStore()
 	{
@@ -179,7 +179,7 @@ public class MenuTests : IDisposable
 		Assert.True(Player.Quit);
 	}
 
-	// M3
+	// Language flag
 	[Fact]
 	public void FlagTapCyclesTheLanguageFlagAndTexts()
 	{
@@ -211,7 +211,7 @@ public class MenuTests : IDisposable
 		Assert.True(Played("click"));
 	}
 
-	// M4
+	// Level choice
 	[Fact]
 	public void LevelChoiceTapCyclesLevelSpriteAndSound()
 	{
@@ -289,7 +289,7 @@ public class MenuTests : IDisposable
 		return button;
 	}
 
-	// M5
+	// Menu buttons
 	[Fact]
 	public void MenuButtonPlaysTheClickAndLoadsOneSecondLater()
 	{
@@ -330,7 +330,7 @@ public class MenuTests : IDisposable
 		Assert.Empty(KGAlgorithm.scenesNames);
 	}
 
-	// M6
+	// Scene icons
 	[Fact]
 	public void SceneIconTapPlaysTheSoundAndLoadsItsScene()
 	{
@@ -358,7 +358,7 @@ public class MenuTests : IDisposable
 		Assert.Equal(new List<string> { "scene_menu" }, KGAlgorithm.scenesNames);
 	}
 
-	// M7
+	// Random icon
 	[Fact]
 	public void RandomIconLoadsARandomSceneOrHelpUsWhileDue()
 	{
@@ -383,7 +383,7 @@ public class MenuTests : IDisposable
 		Assert.Contains(DalsadexIcon.nextScene, randomScenes);
 	}
 
-	// M8
+	// Back button
 	[Fact]
 	public void BackButtonTapGoesToThePreviousScene()
 	{
@@ -415,7 +415,7 @@ public class MenuTests : IDisposable
 		return scene;
 	}
 
-	// M9
+	// Scene info
 	[Fact]
 	public void InfoPanelShowsSpeaksHidesOnTapAndShowsAgain()
 	{
@@ -491,7 +491,7 @@ public class MenuTests : IDisposable
 		return slides.slides.FindIndex(s => s.sprite == shown);
 	}
 
-	// M10
+	// Slides
 	[Fact]
 	public void SlidesSpeakTheDescriptionThenPlayTheSlideAndWrap()
 	{
@@ -551,7 +551,7 @@ public class MenuTests : IDisposable
 		Assert.True(log.IndexOf("AudioSource Main Camera plays clip2") > log.LastIndexOf("AudioSource Main Camera plays speech"));
 	}
 
-	// M11
+	// Speech
 	[Fact]
 	public void SpeechIsActiveOnlyWithAVoiceAndSpeaksThroughTheCamera()
 	{
@@ -575,7 +575,7 @@ public class MenuTests : IDisposable
 		Assert.Equal(new List<string> { "Play" }, spoken);
 	}
 
-	// M12
+	// Rate box
 	[Fact]
 	public void RateBoxTextsAreTranslatedAndThePromptShowsEachSecond()
 	{
@@ -602,7 +602,7 @@ public class MenuTests : IDisposable
 		return TimeSpan.FromMilliseconds(long.Parse(PlayerPrefs.GetString(key)) - DateTime.Now.Ticks / 10000);
 	}
 
-	// M13
+	// Prompt timers
 	[Fact]
 	public void HelpUsAndAdsPromptsFallDueAfterTheirWait()
 	{
@@ -633,7 +633,7 @@ public class MenuTests : IDisposable
 		Assert.InRange((DateTime.Now - (DateTime)last.GetValue(null)).TotalMinutes, 0, 1);
 	}
 
-	// M14
+	// Translations
 	[Fact]
 	public void TranslationsHoldTheCurrentLanguageAndFallBack()
 	{
@@ -669,7 +669,7 @@ public class MenuTests : IDisposable
 		}
 	}
 
-	// M15
+	// Platform objects
 	[Fact]
 	public void PlatformObjectsFollowThePlatformPrefsStayAndExitDoesNothing()
 	{

@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// What the node editor calls on the project's nodes (JOBS.md E1-E8), on every node type.
+/// What the node editor calls on the project's nodes, on every node type.
 /// </summary>
 public class NodeEditorTests
 {
@@ -52,7 +52,7 @@ public class NodeEditorTests
 			e is TexturePair tp ? tp.count + " " + tp.texture.name : ((UnityEngine.Object)e).name));
 	}
 
-	// E1
+	// Create
 	[Theory]
 	[InlineData(typeof(StartNode), "START", 0, 1, 100, 60)]
 	[InlineData(typeof(EventNode), "MOVE", 1, 1, 200, 250)]
@@ -82,7 +82,7 @@ public class NodeEditorTests
 		}
 	}
 
-	// E2
+	// Duplicate
 	[Theory]
 	[InlineData(typeof(StartNode), "withChildObjects", "type", "objects")]
 	[InlineData(typeof(EventNode), "actionType", "repeated", "inversion", "lineWidth", "srcGameObject", "dstGameObject", "compareGameObjects", "textures", "endActionOnGO")]
@@ -116,7 +116,7 @@ public class NodeEditorTests
 		}
 	}
 
-	// E3
+	// Draw
 	[Theory]
 	[InlineData(typeof(StartNode), "START", 100, 60)]
 	[InlineData(typeof(EventNode), "MOVE", 250, 320)]
@@ -208,7 +208,7 @@ public class NodeEditorTests
 		Assert.False(node.onTheTrot);
 	}
 
-	// E4
+	// Values
 	[Theory]
 	[InlineData(typeof(StartNode), null)]
 	[InlineData(typeof(EventNode), 10f)]
@@ -256,7 +256,7 @@ public class NodeEditorTests
 		Assert.True(end.Calculate());
 	}
 
-	// E5
+	// Transitions
 	[Fact]
 	public void TransitionJoinsTwoNodesUntilDeleted()
 	{
@@ -298,7 +298,7 @@ public class NodeEditorTests
 		Assert.Empty(other.transitions);
 	}
 
-	// E6
+	// Connection types
 	[Fact]
 	public void ConnectionTypesGiveTheirColourAndTintedKnobs()
 	{
@@ -317,7 +317,7 @@ public class NodeEditorTests
 		Assert.Throws<KeyNotFoundException>(() => ConnectionTypes.GetTypeData("Int"));
 	}
 
-	// E7
+	// Used objects
 	[Theory]
 	[InlineData(typeof(StartNode), 1, "objects")]
 	[InlineData(typeof(EventNode), 4, "srcGameObject", "dstGameObject", "endActionOnGO", "stepActionOnGO", "fakeObjects")]
@@ -341,7 +341,7 @@ public class NodeEditorTests
 		Assert.All(used, o => Assert.Same(go, o));
 	}
 
-	// E8
+	// Inspector data
 	[Fact]
 	public void InspectorDataNamesRealMethodsAndKeepsItsSettings()
 	{
