@@ -70,13 +70,12 @@ public class EventNode : DalsadexNode
     private static Dictionary<string, Description> descriptions;
     static EventNode()
     {
-        var dict = new Dictionary<string, Description>();
-        dict.Add("stepSoundDescriptor" + DalsadexDragType.MATCH_DRAGGED, new Description("Error sound"));
-        dict.Add("endSoundDescriptor" + DalsadexDragType.MATCH_DRAGGED, new Description("Ok sound"));
-        dict.Add("srcGameObjectDescriptor" + DalsadexDragType.MATCH_DRAGGED, new Description("Options GO"));
-        dict.Add("stepActionOnGODescriptor" + DalsadexDragType.MATCH_DRAGGED, new Description("Error action"));
-        dict.Add("endActionOnGODescriptor" + DalsadexDragType.MATCH_DRAGGED, new Description("Ok action"));
-        descriptions = dict;
+        descriptions = new Dictionary<string, Description>();
+        descriptions.Add("stepSoundDescriptor" + DalsadexDragType.MATCH_DRAGGED, new Description("Error sound"));
+        descriptions.Add("endSoundDescriptor" + DalsadexDragType.MATCH_DRAGGED, new Description("Ok sound"));
+        descriptions.Add("srcGameObjectDescriptor" + DalsadexDragType.MATCH_DRAGGED, new Description("Options GO"));
+        descriptions.Add("stepActionOnGODescriptor" + DalsadexDragType.MATCH_DRAGGED, new Description("Error action"));
+        descriptions.Add("endActionOnGODescriptor" + DalsadexDragType.MATCH_DRAGGED, new Description("Ok action"));
     }
 
   

@@ -6,8 +6,6 @@ using UnityEngine;
 [System.Serializable]
 public class IntParameter
 {
-	public IntParameter() {		
-	}
 	public string name;
 	public int value;
 }

@@ -98,23 +98,23 @@ public class IntParameterCondition
 		if (null == dalsadexParameter) {
 			return false;
 		}
-		IntParameter intValue1 = GetIntParameter (conditionObject, condition.name);
-		IntParameter intValue2 = null;
+		IntParameter firstParameter = GetIntParameter (conditionObject, condition.name);
+		IntParameter secondParameter = null;
 
-		if (null == intValue1) {
+		if (null == firstParameter) {
 			return false;
 		}
-		int value1 = intValue1.value;
+		int value1 = firstParameter.value;
 		int value2 = 0;
 
 		// The second object is read only for other-object types. If its parameter is missing, the
 		// result is false.
 		if (!condition.IsValueCondition ()) {
-			intValue2 = GetIntParameter (condition.secondObject, condition.secondObjectParamName);
-			if (null == intValue2) {
+			secondParameter = GetIntParameter (condition.secondObject, condition.secondObjectParamName);
+			if (null == secondParameter) {
 				return false;
 			}
-			value2 = intValue2.value;
+			value2 = secondParameter.value;
 		}
 
 		switch (condition.conditionType)

@@ -6,9 +6,6 @@ using UnityEngine;
 [System.Serializable]
 public class IntParameterOperation
 {
-	public IntParameterOperation() {
-	}
-
 	public GameObject operationObject;
 
 	public string name;

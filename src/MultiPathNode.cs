@@ -77,7 +77,7 @@ public class MultiPathNode : IxriTix.DalsadexNode
         newNode.InitBase();
 
         newNode.multitasking = multitasking;
-        newNode.parameters = DalsadexUtils.listDuplicate((parameters));
+        newNode.parameters = DalsadexUtils.listDuplicate(parameters);
         newNode.onTheTrot = onTheTrot;
         newNode.numberOfPaths = numberOfPaths;
         newNode.doNotShuffle = doNotShuffle;
@@ -123,7 +123,7 @@ public class MultiPathNode : IxriTix.DalsadexNode
     {
         // With 1 input and 8 outputs this is 30+160+22 = 212, plus 18 per parameter. For example,
         // 2 parameters give 248.
-        rect.height = (float)(30 + 20 * Mathf.Max(Inputs.Count, Outputs.Count) + 22 + 18 * parameters.Count);
+        rect.height = 30 + 20 * Mathf.Max(Inputs.Count, Outputs.Count) + 22 + 18 * parameters.Count;
         rect.width = NODE_WIDTH;
     }
 

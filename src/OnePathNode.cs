@@ -61,7 +61,6 @@ public class OnePathNode : IxriTix.DalsadexNode
     {
         // Always returns a new empty list and never null, so callers can iterate over it or
         // AddRange it without a check.
-        List<GameObject> res = new List<GameObject>();
-        return res;
+        return new List<GameObject>();
     }
 }
