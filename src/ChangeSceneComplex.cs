@@ -78,7 +78,7 @@ public class ChangeSceneComplex : MonoBehaviour {
         }
 	}
 
-    //pomocna fce, spusti se pokud je zadana podminka, why se stav objektu who rovna stavu state
+    //pomocna fce, spusti se pokud je zadana podminka, zda se stav objektu who rovna stavu state
     private bool conditionSatisfied(ChangeSceneCondition condition)
     {
         int state = DalsadexUtils.getState(condition.who);

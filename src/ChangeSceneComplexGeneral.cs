@@ -77,7 +77,7 @@ public class ChangeSceneComplexGeneral :  MonoBehaviour
         }
     }
 
-    //pomocna fce, spusti se pokud je zadana podminka, why se stav objektu who rovna stavu state
+    //pomocna fce, spusti se pokud je zadana podminka, zda se stav objektu who rovna stavu state
     private bool conditionSatisfied(ChangeSceneConditionGeneral condition)
     {
         int state = DalsadexUtils.getState(condition.who);
