@@ -8,9 +8,7 @@ public class ShowInterestial : MonoBehaviour
 
 	static ShowInterestial()
 	{
-		DateTime tmp = System.DateTime.Now;
-		tmp = tmp.Subtract(System.DateTime.Now.AddMinutes(5).Subtract(System.DateTime.Now));
-		lastTime = tmp;
+		lastTime = System.DateTime.Now.Subtract(System.DateTime.Now.AddMinutes(5).Subtract(System.DateTime.Now));
 	}
 
 	// Use this for initialization
